@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using SealCreatePassword.Model;
+using System.Runtime.InteropServices;
+using Microsoft.Office.Interop.Excel;
+
+/// <summary>
+/// 走印历史--表格
+/// </summary>
+namespace SealCreatePassword.Data
+{
+    public class DataPrintTable
+    {
+        public string CretateTable(List<ModelSealDisposableHistory> HistoryList,ref string filePath)
+        {
+            string strResult = "OK";
+            try
+            {
+                object value = System.Reflection.Missing.Value;
+                string str13 = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Temlete\History.db");
+                string reportPath = AppDomain.CurrentDomain.BaseDirectory + @"ReportTable\" + DateTime.Now.ToString("yyMMddHHmmss") + ".xls";
+                System.IO.File.Copy(str13, reportPath, true); 
+                Microsoft.Office.Interop.Excel.Application application = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                Microsoft.Office.Interop.Excel.Workbook workbook = application.Workbooks.Open(reportPath, value, value, value, value, value, value, value, value, value, value, value, value, value, Type.Missing);
+
+                Microsoft.Office.Interop.Excel.Worksheet worksheet = (Microsoft.Office.Interop.Excel.Worksheet)workbook.Sheets[1];
+
+
+                int iRow =4 ;
+		        for(int i = 0; i < HistoryList.Count; i++)
+                {
+
+                    #region 赋值
+
+                    ((Range)worksheet.Cells[iRow, 1]).Value2 =(i+1).ToString(); //序号
+
+                    ((Range)worksheet.Cells[iRow, 2]).Value2 ="'"+ HistoryList[i].SealId; //印章编号
+
+                    ((Range)worksheet.Cells[iRow, 3]).Value2=   HistoryList[i].SealContent;//印章名称
+
+                    ((Range)worksheet.Cells[iRow, 4]).Value2=   HistoryList[i].SealTypeName; //印章类型
+
+                    ((Range)worksheet.Cells[iRow, 5]).Value2=  HistoryList[i].DueTime; //到期时间
+
+                    ((Range)worksheet.Cells[iRow, 6]).Value2=  HistoryList[i].CreateTime;  //使用时间
+
+                    ((Range)worksheet.Cells[iRow, 7]).Value2= HistoryList[i].Note;//备注
+
+                    #endregion
+                    iRow = iRow + 1;
+                }
+                ((Range)worksheet.Cells[2, 1]).Value2 = string.Format("日期：{0}年{1}月{2}日  {3}", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetDayName(DateTime.Now.DayOfWeek));
+                //保存工作表  
+                workbook.Save();
+                workbook.Close(value, value, value);
+                application.Workbooks.Close();
+                application.Quit();
+                filePath = reportPath;
+               
+            }
+            catch (Exception exception)
+            {
+                strResult = exception.Message;
+
+            }
+            return strResult;
+            
+
+        }
+    }
+}

@@ -1,0 +1,125 @@
+namespace UpdCommon.UpdCheckService {
+    using System.Diagnostics;
+    using System.Web.Services;
+    using System.ComponentModel;
+    using System.Web.Services.Protocols;
+    using System;
+    using System.Xml.Serialization;
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://tempuri.org/")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://tempuri.org/", IsNullable=false)]
+    public partial class MySoapHeader : System.Web.Services.Protocols.SoapHeader {
+        
+        private string codeTextField;
+        
+        private System.Xml.XmlAttribute[] anyAttrField;
+        
+        /// <remarks/>
+        public string CodeText {
+            get {
+                return this.codeTextField;
+            }
+            set {
+                this.codeTextField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAnyAttributeAttribute()]
+        public System.Xml.XmlAttribute[] AnyAttr {
+            get {
+                return this.anyAttrField;
+            }
+            set {
+                this.anyAttrField = value;
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://tempuri.org/")]
+    public partial class GDFileInfo {
+        
+        private string fileNameField;
+        
+        private long fileSizeField;
+        
+        private string fileVersionField;
+        
+        private string fileUrlEndField;
+        
+        private string fileExceptRootPathField;
+        
+        private string fileMD5Field;
+        
+        /// <remarks/>
+        public string FileName {
+            get {
+                return this.fileNameField;
+            }
+            set {
+                this.fileNameField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public long FileSize {
+            get {
+                return this.fileSizeField;
+            }
+            set {
+                this.fileSizeField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string FileVersion {
+            get {
+                return this.fileVersionField;
+            }
+            set {
+                this.fileVersionField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string FileUrlEnd {
+            get {
+                return this.fileUrlEndField;
+            }
+            set {
+                this.fileUrlEndField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string FileExceptRootPath {
+            get {
+                return this.fileExceptRootPathField;
+            }
+            set {
+                this.fileExceptRootPathField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string FileMD5 {
+            get {
+                return this.fileMD5Field;
+            }
+            set {
+                this.fileMD5Field = value;
+            }
+        }
+    }
+}
