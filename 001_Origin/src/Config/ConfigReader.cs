@@ -28,7 +28,7 @@ namespace Origin.Config
             {
                 throw new InvalidOperationException("找不到应用程序配置信息路径。");
             }
-            string pathname = String.Format("{0}\\Config", AppDomain.CurrentDomain.SetupInformation.ConfigurationFile.Remove(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile.LastIndexOf('\\')));
+            string pathname = String.Format("{0}\\Config", AppDomain.CurrentDomain.SetupInformation.ConfigurationFile.Remove(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile.LastIndexOfAny(new char[] { '\\', '/' })));
             if (Directory.Exists(pathname))
             {
                 IEnumerable<string> filnames = Directory.GetFiles(pathname).Where(key => Path.GetExtension(key).Equals(".config", StringComparison.OrdinalIgnoreCase)).ToArray();

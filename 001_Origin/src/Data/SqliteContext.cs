@@ -23,7 +23,7 @@ namespace Origin.Data
                 if (SqliteContext.dbProvider == null)
                 {
                     Assembly.Load("System.Data.SQLite, Version=1.0.102.0, Culture=neutral, PublicKeyToken=db937bc2d44ff139");
-                    Type type = Type.GetType("System.Data.SQLite.SQLiteFactory, System.Data.SQLite, Version=1.0.102.0, Culture=neutral, PublicKeyToken=db937bc2d44ff139", true);
+                    Type type = System.Type.GetType("System.Data.SQLite.SQLiteFactory, System.Data.SQLite, Version=1.0.102.0, Culture=neutral, PublicKeyToken=db937bc2d44ff139", true);
                     FieldInfo field = type.GetField("Instance");
                     SqliteContext.dbProvider = (DbProviderFactory)field.GetValue(null);
                 }

@@ -132,7 +132,7 @@ namespace System
         /// <param name="input">无符号字节数组。</param>
         /// <param name="hexType">进制类型。</param>
         /// <returns>字符串。</returns>
-        public static string ToString(byte[] input, HexType hexType)
+        public static string ToString(this byte[] input, HexType hexType)
         {
             if (input == null)
             {

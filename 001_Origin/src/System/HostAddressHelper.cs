@@ -25,7 +25,7 @@ namespace System
 		}
 		private static void load()
 		{
-			HostAddressHelper.Load(string.Format("{0}\\Data\\IPAddress.db", AppDomain.CurrentDomain.SetupInformation.ConfigurationFile.Remove(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile.LastIndexOf('\\'))));
+			HostAddressHelper.Load(string.Format("{0}\\Data\\IPAddress.db", AppDomain.CurrentDomain.SetupInformation.ConfigurationFile.Remove(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile.LastIndexOfAny(new char[] { '\\', '/' }))));
 		}
 		public static void Load(string path)
 		{
