@@ -399,6 +399,8 @@ namespace Origin.Data
             catch { }
             finally
             {
+                // As in Commit, the finished transaction is cleared so that Begin can start a new one.
+                this.Transaction = null;
                 // A rolled-back transaction is always reported as unsuccessful with no exception
                 // attached, and the package is then cleared as in Commit.
                 if (this.Listeners != null && this.Listeners.Length != 0)

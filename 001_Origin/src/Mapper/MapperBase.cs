@@ -67,6 +67,12 @@ namespace Origin.Mapper
             {
                 return from;
             }            
+            Type target = Nullable.GetUnderlyingType(toType) ?? toType;
+            if (fromType.IsPrimitive && (target.IsPrimitive || target.IsEnum))
+            {
+                // Numbers such as SQLite's Int64 fill int, int? and enum members.
+                return target.IsEnum ? Enum.ToObject(target, from) : System.Convert.ChangeType(from, target);
+            }
             TypeConverter converter = TypeDescriptor.GetConverter(fromType);
             if (converter != null && converter.CanConvertTo(toType))
             {

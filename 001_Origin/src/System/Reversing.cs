@@ -82,9 +82,9 @@ namespace System
         /// <param name="configure">指定的配置管理功能。</param>
         public static void SetConfig(IConfigProvider configure)
         {
-            if (config == null)
+            if (configure == null)
             {
-                throw new ArgumentNullException("config");
+                throw new ArgumentNullException("configure");
             }
             config = configure;
         }
