@@ -108,7 +108,7 @@ namespace Seal.SoftDog.BLL
         public bool isExist(ModelAnnex annex)
         {
             DataTable dt = Search(DateTime.MaxValue, DateTime.MinValue, annex.UsedId, annex.FileName);
-            if (dt == null || dt.Rows.Count > 0)
+            if (dt == null || dt.Rows.Count < 1)
             {
                 return false;
             }

@@ -157,7 +157,7 @@ namespace Seal.SoftDog.BLL
                     {
                         foreach (ModelAnnex stor in listAnnex)
                         {
-                            if (!Signet_Annex.signetAnnex.Add(stor, comm))
+                            if (!Dal.Signet_Annex.signetAnnex.Add(comm, stor))
                             {
                                 throw new Exception("插入附件失败，受影响行数为零！");
                             }
