@@ -8,6 +8,37 @@ namespace UpdCommon.UpdCheckService {
     
     
     /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Web.Services.WebServiceBindingAttribute(Name="IxlaVelSoap", Namespace="http://tempuri.org/")]
+    public partial class IxlaVel : System.Web.Services.Protocols.SoapHttpClientProtocol {
+        
+        private MySoapHeader mySoapHeaderValueField;
+        
+        /// <remarks/>
+        public MySoapHeader MySoapHeaderValue {
+            get {
+                return this.mySoapHeaderValueField;
+            }
+            set {
+                this.mySoapHeaderValueField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapHeaderAttribute("MySoapHeaderValue")]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetSoftVersion", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public string GetSoftVersion(string updateName, ref string flag) {
+            object[] results = this.Invoke("GetSoftVersion", new object[] {
+                        updateName,
+                        flag});
+            flag = ((string)(results[1]));
+            return ((string)(results[0]));
+        }
+    }
+    
+    /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
