@@ -5,14 +5,11 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Microsoft.Win32;
 using System.Data.OleDb;
-using Util.Drawing.Configuration;
-using Util.Drawing;
 using SealCreatePassword.Model;
 using SealCreatePassword.Server;
 using SealCreatePassword.Helper;
 using Util.Controls;
 using SealCreatePassword.UI;
-using SealCreatePassword.Common.Data;
 using System.Dynamic;
 
 
@@ -145,7 +142,7 @@ namespace SealCreatePassword
                             return;
                         }
                         orgin = res.Organization;
-                        orgin.OldPassword = res.Organization.OrganizationPassword;
+                        orgin.OldPassword = orgin.OrganizationPassword;
                     }
                     else if (organizationAccountList.Exists(x => (x.Name == txtUserName.Text.Trim() || x.USCC == txtUserName.Text.Trim()) && x.Password == pswPassword.Password.Trim()))
                     {

@@ -156,7 +156,7 @@ namespace SealCreatePassword
                                 {
                                     ServerSealInfo.serverSealInfo.DelectAllSealInfo(Login.connectionString);
                                 }
-                                ServerSealInfo.serverSealInfo.AddAcountInfo(Login.connectionString, () => new { OrganizationId = Login.orgin.OrganizationId, OrganizationName = Login.orgin.OrganizationName, OrganizationUSCC = Login.orgin.OrganizationUSCC, OrganizationPassword = Login.orgin.OrganizationPassword });
+                                ServerSealInfo.serverSealInfo.AddAcountInfo(Login.connectionString, () => new { Id = Login.orgin.OrganizationId, Name = Login.orgin.OrganizationName, USCC = Login.orgin.OrganizationUSCC, Password = Login.orgin.OrganizationPassword });
                                 bool result = ServerSealInfo.serverSealInfo.AddListSealInfo(Login.connectionString, listSealInfo);
                                 if (result == true)
                                 {

@@ -12,7 +12,8 @@ namespace UpdCommon.Tests
         public static void Run(CrossAppDomainDelegate body)
         {
             AppDomainSetup setup = new AppDomainSetup();
-            setup.ApplicationBase = Path.GetDirectoryName(typeof(ProgramFolder).Assembly.Location);
+            // 与程序的基目录一样以分隔符结尾（SoftUpdateCheck 以 BaseDirectory + 文件名 拼路径）。
+            setup.ApplicationBase = Path.GetDirectoryName(typeof(ProgramFolder).Assembly.Location) + Path.DirectorySeparatorChar;
             AppDomain domain = AppDomain.CreateDomain("ProgramFolder", null, setup);
             try
             {

@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using SealCreatePassword.Data;
 using SealCreatePassword.Model;
 using GCHost.Ghostc.Reversible;
+using Seal.SoftDog.Dal;
 
 
 namespace SealCreatePassword.Server
@@ -16,7 +17,7 @@ namespace SealCreatePassword.Server
     {
 
         #region 初始化
-        private DSoftdogBase softDog;
+        private DSoftDog softDog;
         private SealCreatePassword.Model.ModelSoftDogModel model;
         private string PWD = "<SOFTDOG_PASSWORD>";
         /// <summary>
@@ -26,7 +27,7 @@ namespace SealCreatePassword.Server
         {
             try
             {
-                this.softDog = new Data.DSoftdogBase();
+                this.softDog = new DSoftDog();
                 //存入本地
                 this.PWD = password;
                 //初始化加密狗
@@ -62,7 +63,7 @@ namespace SealCreatePassword.Server
 
 
                 //初始化加密狗
-                this.softDog = new Data.DSoftdogBase();
+                this.softDog = new DSoftDog();
                 this.softDog.Init(this.PWD);
                 
                 return WriteContent(model);
@@ -239,7 +240,7 @@ namespace SealCreatePassword.Server
             try
             {
                 //1.初始化加密狗
-                this.softDog = new Data.DSoftdogBase();
+                this.softDog = new DSoftDog();
                 this.model = new ModelSoftDogModel();
                 this.softDog.Init(this.PWD);
 
@@ -282,7 +283,7 @@ namespace SealCreatePassword.Server
         private ModelSoftDogModel ReadContent(ModelSoftDogModel model)
         {
             //1.初始化加密狗
-            DSoftdogBase softDog = new DSoftdogBase();
+            DSoftDog softDog = new DSoftDog();
             softDog.Init(this.PWD);
             //2.获得公司ID信息
             byte[] comID = softDog.SoftDogRead(0, 3);
@@ -336,7 +337,7 @@ namespace SealCreatePassword.Server
                     throw new ArgumentNullException("softdogModel");
                 }
                 //2.初始化加密狗
-                this.softDog = new DSoftdogBase();
+                this.softDog = new DSoftDog();
                 this.softDog.Init(this.PWD);
 
                 //3.企业ID
@@ -377,7 +378,7 @@ namespace SealCreatePassword.Server
         private  bool WriteContent(string corpId, string corpName, string fixedPassword, string varialblePassword)
         {
 
-            DSoftdogBase softDog = new DSoftdogBase();
+            DSoftDog softDog = new DSoftDog();
             softDog.Init(this.PWD);
             if (string.IsNullOrEmpty(corpId))  //企业ID不能为空
             {
