@@ -21,7 +21,7 @@ namespace SealCreatePassword.Data
                 string str13 = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Temlete\History.db");
                 string reportPath = AppDomain.CurrentDomain.BaseDirectory + @"ReportTable\" + DateTime.Now.ToString("yyMMddHHmmss") + ".xls";
                 System.IO.File.Copy(str13, reportPath, true); 
-                Microsoft.Office.Interop.Excel.Application application = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                Microsoft.Office.Interop.Excel.Application application = new Microsoft.Office.Interop.Excel.Application();
                 Microsoft.Office.Interop.Excel.Workbook workbook = application.Workbooks.Open(reportPath, value, value, value, value, value, value, value, value, value, value, value, value, value, Type.Missing);
 
                 Microsoft.Office.Interop.Excel.Worksheet worksheet = (Microsoft.Office.Interop.Excel.Worksheet)workbook.Sheets[1];
