@@ -1,7 +1,7 @@
 // Stand-in for Microsoft Excel (a host program) and its interop types Microsoft.Office.Interop.Excel:
 // only the members the reports call (002 Dal/MakeTable.cs, 003 Data/DataPrintTable.cs). A workbook
 // is opened, filled and saved through NPOI; cells take values the way Excel does (a leading "'"
-// keeps text, text that reads as a number becomes a number).
+// keeps text, text that reads as a number becomes a number, a date in a General cell is shown as a date).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -124,8 +124,9 @@ namespace Microsoft.Office.Interop.Excel
     {
         internal Worksheet(ISheet sheet)
         {
-            this.Cells = new Range(sheet, 0, 0);
-            this.Rows = new Range(sheet, 0, 0);
+            Dictionary<short, ICellStyle> dateStyles = new Dictionary<short, ICellStyle>();
+            this.Cells = new Range(sheet, 0, 0, dateStyles);
+            this.Rows = new Range(sheet, 0, 0, dateStyles);
         }
 
         public Range Cells { get; private set; }
@@ -141,12 +142,15 @@ namespace Microsoft.Office.Interop.Excel
         private readonly ISheet sheet;
         private readonly int row;
         private readonly int column;
+        // 常规格式的样式序号 → 同样式加日期格式
+        private readonly Dictionary<short, ICellStyle> dateStyles;
 
-        internal Range(ISheet sheet, int row, int column)
+        internal Range(ISheet sheet, int row, int column, Dictionary<short, ICellStyle> dateStyles)
         {
             this.sheet = sheet;
             this.row = row;
             this.column = column;
+            this.dateStyles = dateStyles;
         }
 
         public Range this[object RowIndex, object ColumnIndex]
@@ -154,7 +158,7 @@ namespace Microsoft.Office.Interop.Excel
             get
             {
                 int col = ColumnIndex == null || ColumnIndex == Type.Missing ? 0 : Convert.ToInt32(ColumnIndex);
-                return new Range(this.sheet, Convert.ToInt32(RowIndex), col);
+                return new Range(this.sheet, Convert.ToInt32(RowIndex), col, this.dateStyles);
             }
         }
 
@@ -181,6 +185,18 @@ namespace Microsoft.Office.Interop.Excel
                 else if (value is DateTime)
                 {
                     cell.SetCellValue((DateTime)value);
+                    if (cell.CellStyle.DataFormat == 0)
+                    {
+                        ICellStyle dateStyle;
+                        if (!this.dateStyles.TryGetValue(cell.CellStyle.Index, out dateStyle))
+                        {
+                            dateStyle = this.sheet.Workbook.CreateCellStyle();
+                            dateStyle.CloneStyleFrom(cell.CellStyle);
+                            dateStyle.DataFormat = this.sheet.Workbook.CreateDataFormat().GetFormat("yyyy/m/d h:mm");
+                            this.dateStyles.Add(cell.CellStyle.Index, dateStyle);
+                        }
+                        cell.CellStyle = dateStyle;
+                    }
                 }
                 else
                 {
