@@ -113,7 +113,7 @@ namespace Seal.SoftDog.BLL
                              {
                                  CorpId = CorporationId,
                                  CorpName = CorporationName,
-                                 FixedPassword = Password,
+                                 FixedPassword = this.EncryptPrimitive(Password),
                                  VariablePassword = ""
                              };
             this.WriteContent(this.model);
@@ -229,7 +229,7 @@ namespace Seal.SoftDog.BLL
             try
             {
                 this.ReadContent();
-                if (this.model.FixedPassword.Equals(PrimitivePassword))
+                if (this.model.FixedPassword.Equals(this.EncryptPrimitive(PrimitivePassword)))
                 {
                     this.model.VariablePassword = Password;
                     return this.WriteContent(this.model);
@@ -261,7 +261,7 @@ namespace Seal.SoftDog.BLL
             try
             {
                 this.ReadContent();
-                if (this.model.VariablePassword.Equals(OldPassword))
+                if (this.model.VariablePassword.Equals(this.EncryptPrimitive(OldPassword)))
                 {
                     this.model.VariablePassword = NewPassword;
                     this.WriteContent(this.model);
@@ -538,11 +538,10 @@ namespace Seal.SoftDog.BLL
                 byte[] corpIdByte = GetStringToByte(model.CorpId, 32, false);
                 byte[] corpNameByte = GetStringToByte(model.CorpName, 104, false);
 
-                model.FixedPassword = this.EncryptPrimitive(model.FixedPassword);
                 byte[] fixedPasswordByte = GetStringToByte(model.FixedPassword, 16, true);
 
                 model.VariablePassword = this.EncryptPrimitive(model.VariablePassword);
-                byte[] variablePasswordByte = GetStringToByte(EncryptPrimitive(model.VariablePassword), 16, true);
+                byte[] variablePasswordByte = GetStringToByte(model.VariablePassword, 16, true);
 
                 List<byte> allDataByte = new List<byte>();
                 allDataByte.AddRange(corpIdByte);
