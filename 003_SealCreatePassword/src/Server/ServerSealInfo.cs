@@ -92,6 +92,32 @@ namespace SealCreatePassword.Server
         }
 
         /// <summary>
+        /// 添加印章信息
+        /// </summary>
+        /// <param name="connectionString">连接字符串</param>
+        /// <param name="sealInfo">印章信息</param>
+        public void AddSealInfo(string connectionString, ModelSealInfo sealInfo)
+        {
+            using (OleDbConnection conn = new OleDbConnection(connectionString))
+            {
+                DataSealInfo.dataSealInfo.AddSealInfo(conn, sealInfo);
+            }
+        }
+
+        /// <summary>
+        /// 删除印章信息，印章不存在时抛出异常
+        /// </summary>
+        /// <param name="connectionString">连接字符串</param>
+        /// <param name="sealId">印章编码</param>
+        public void DelectSealInfo(string connectionString, string sealId)
+        {
+            using (OleDbConnection conn = new OleDbConnection(connectionString))
+            {
+                DataSealInfo.dataSealInfo.DelectSealInfo(conn, sealId);
+            }
+        }
+
+        /// <summary>
         /// 修改印章账号密码
         /// </summary>
         /// <param name="connectionString">连接字符串</param>

@@ -1,9 +1,10 @@
 using System.Windows;
+using System.Windows.Input;
 
 namespace SealCreatePassword.UI
 {
     /// <summary>
-    /// MessageBoxX.xaml 的交互逻辑（占位窗口，待补全）
+    /// MessageBoxX.xaml 的交互逻辑
     /// </summary>
     public partial class MessageBoxX : Window
     {
@@ -23,6 +24,35 @@ namespace SealCreatePassword.UI
         public MessageBoxX()
         {
             InitializeComponent();
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            //Message与IsCancel在new之后、ShowDialog之前设置，打开时读取
+            selectBtn = "Cancel";
+            this.tbMessage.Text = Message;
+            this.btnCancel.Visibility = IsCancel ? Visibility.Visible : Visibility.Collapsed;
+            this.btnOK.Focus();
+        }
+
+        private void btnOK_Click(object sender, RoutedEventArgs e)
+        {
+            selectBtn = "OK";
+            this.Close();
+        }
+
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            selectBtn = "Cancel";
+            this.Close();
+        }
+
+        private void Window_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            if (e.ButtonState == MouseButtonState.Pressed && e.ChangedButton == MouseButton.Left)
+            {
+                this.DragMove();
+            }
         }
     }
 }
