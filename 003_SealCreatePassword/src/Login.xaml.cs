@@ -141,7 +141,7 @@ namespace SealCreatePassword
                             pswPassword.Password = "";
                             return;
                         }
-                        orgin = res.Organization;
+                        orgin = System.SerializeHelper.JsonDesrialize<ExpandoObject>(System.SerializeHelper.JsonSerialize(res.Organization));
                         orgin.OldPassword = orgin.OrganizationPassword;
                     }
                     else if (organizationAccountList.Exists(x => (x.Name == txtUserName.Text.Trim() || x.USCC == txtUserName.Text.Trim()) && x.Password == pswPassword.Password.Trim()))

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Dynamic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Net;
@@ -64,12 +65,15 @@ namespace SealService.Tests
         {
             var res = Login("某某科技有限公司", "123456");
             Assert.True(res.Success);
-            dynamic orgin = res.Organization;
+            // 与 btnLogin_Click 相同；主窗口、改密与一次性密码窗口把这些成员当作字符串读取
+            dynamic orgin = System.SerializeHelper.JsonDesrialize<ExpandoObject>(System.SerializeHelper.JsonSerialize(res.Organization));
             orgin.OldPassword = orgin.OrganizationPassword;
-            Assert.Equal("1001", (string)orgin.OrganizationId);
-            Assert.Equal("某某科技有限公司", (string)orgin.OrganizationName);
-            Assert.Equal("91110000MA0000001X", (string)orgin.OrganizationUSCC);
-            Assert.Equal("123456", (string)orgin.OldPassword);
+            string organizationCode = orgin.OrganizationId;
+            string unitName = orgin.OrganizationName;
+            Assert.Equal("1001", organizationCode);
+            Assert.Equal("某某科技有限公司", unitName);
+            Assert.Equal("91110000MA0000001X", orgin.OrganizationUSCC);
+            Assert.True("123456".Equals(orgin.OldPassword));
 
             res = Login("某某科技有限公司", "654321");
             Assert.False(res.Success);
