@@ -5,6 +5,7 @@ using System.Linq;
 using NPOI.SS.UserModel;
 using Seal.SoftDog.BLL;
 using Seal.SoftDog.Model;
+using UpdCommon.Tests;
 using Xunit;
 
 namespace SealSoftDog.Tests

@@ -4,7 +4,7 @@ using System.IO;
 namespace UpdCommon.Tests
 {
     /// <summary>
-    /// 程序在自己的目录（AppDomain.BaseDirectory）读取 ElmeViaUpd.cfg、写 UpdateTemp；xunit 以 -noappdomain 运行时
+    /// 程序在自己的目录（AppDomain.BaseDirectory）读取 ElmeViaUpd.cfg、模板，写 UpdateTemp、报表；xunit 以 -noappdomain 运行时
     /// 基目录是运行器的目录，所以这些测试在以测试输出目录为基目录的应用程序域中运行。
     /// </summary>
     internal static class ProgramFolder
