@@ -72,7 +72,7 @@ namespace System
             {
                 throw new ArgumentNullException("hexString");
             }
-            input = input.ToUpper().Replace("-", "");
+            input = (hexType == HexType.H64 ? input : input.ToUpper()).Replace("-", "");
 
             if (hexType == HexType.H2 ||
                 hexType == HexType.H8 ||
