@@ -83,7 +83,15 @@ namespace Origin.Mapper
             {
                 throw new InvalidOperationException(string.Format("需要转换的目标类型{0}与当前模型映射提供程序目标类型{1}不符。", to.GetType().FullName, ToType.FullName));
             }
-            return Map(from, to, Source, Destination);
+            return Map(from, to, GetSource(from), Destination);
+        }
+
+        /// <summary>
+        /// 获取来源对象的成员，类的成员在构造时已取得。
+        /// </summary>
+        protected virtual IDictionary<string, IMember> GetSource(object from)
+        {
+            return Source;
         }
 
         public override object Map(object from, Type toType)

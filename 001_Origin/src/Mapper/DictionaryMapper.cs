@@ -19,10 +19,10 @@ namespace Origin.Mapper
             }
             FromType = fromType;
             ToType = toType;
-            Destination = base.GetMembers(toType);
+            Destination = GetMembers(toType);
         }
 
-        protected IDictionary<string, IMember> GetMembers(object dictionary)
+        protected override IDictionary<string, IMember> GetSource(object dictionary)
         {
             IDictionary<string, IMember> retval = new Dictionary<string, IMember>(StringComparer.OrdinalIgnoreCase);
             if (dictionary is IDictionary<string, string>)
@@ -40,27 +40,6 @@ namespace Origin.Mapper
                 }
             }
             return retval;
-        }
-
-        public override object Map(object from, object to)
-        {
-            if (from == null)
-            {
-                throw new ArgumentNullException("from");
-            }
-            if (to == null)
-            {
-                throw new ArgumentNullException("to");
-            }
-            if (from.GetType() != FromType)
-            {
-                throw new InvalidOperationException(string.Format("需要转换的原始类型{0}与当前模型映射提供程序原始类型{1}不符。", from.GetType().FullName, FromType.FullName));
-            }
-            if (to.GetType() != ToType)
-            {
-                throw new InvalidOperationException(string.Format("需要转换的目标类型{0}与当前模型映射提供程序目标类型{1}不符。", to.GetType().FullName, ToType.FullName));
-            }
-            return Map(from, to, GetMembers(from), Destination);
         }
     }
 }
