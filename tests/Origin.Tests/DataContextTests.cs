@@ -19,6 +19,7 @@ namespace Origin.Tests
         public string Name { get; set; }
         public int? Age { get; set; }
         public UserKind Kind { get; set; }
+        public DateTime Joined { get; set; }
     }
 
     public class UserQuery : DbPage
@@ -51,7 +52,7 @@ namespace Origin.Tests
         {
             IDbContext context = new DbContextFacotry().Create("Main");
             context.ExecuteNonQuery("Drop Table If Exists Users");
-            context.ExecuteNonQuery("Create Table Users (Id Integer Primary Key, Name Text, Age Integer, Kind " + kind + ")");
+            context.ExecuteNonQuery("Create Table Users (Id Integer Primary Key, Name Text, Age Integer, Kind " + kind + ", Joined DateTime)");
             return context;
         }
 
@@ -60,7 +61,7 @@ namespace Origin.Tests
             string[] names = { "Li", "Lin", "Wang", "Liu", "Zhao" };
             for (int i = 0; i < names.Length; i++)
             {
-                context.Insert(new User { Id = i + 1, Name = names[i], Age = 20 + i * 5, Kind = (UserKind)(i % 3) });
+                context.Insert(new User { Id = i + 1, Name = names[i], Age = 20 + i * 5, Kind = (UserKind)(i % 3), Joined = new DateTime(2022, 11, 5, 18, 40, 0).AddDays(i) });
             }
         }
 
@@ -85,7 +86,7 @@ namespace Origin.Tests
             {
                 Seed(context);
                 User user = context.Get<User>(new { Id = 2 });
-                Assert.Equal(new object[] { "Lin", (int?)25, UserKind.Member }, new object[] { user.Name, user.Age, user.Kind });
+                Assert.Equal(new object[] { "Lin", (int?)25, UserKind.Member, new DateTime(2022, 11, 6, 18, 40, 0) }, new object[] { user.Name, user.Age, user.Kind, user.Joined });
                 Assert.True(context.Contains<User>(new { Id = 2 }));
                 Assert.Equal(1, context.Update<User>(new { Id = 2, Name = "Lina", Age = (int?)null }));
                 user = context.Get<User>(new { Id = 2 });

@@ -56,6 +56,13 @@ namespace Origin.Tests
             PersonView view = mapping.Map(fromText, new PersonView());
             Assert.Equal(7, view.Id);
             Assert.Equal("Zhao", view.Name);
+
+            Dictionary<string, string> text = new Dictionary<string, string> { { "Id", "3" }, { "Name", "x" } };
+            Dictionary<string, object> values = mapping.Map<Dictionary<string, object>>(text);
+            Assert.Equal(new object[] { "3", "x" }, new[] { values["Id"], values["Name"] });
+            Dictionary<string, string> existing = new Dictionary<string, string> { { "Id", "1" }, { "Kept", "y" } };
+            mapping.Map(new Dictionary<string, object> { { "Id", 4 } }, existing);
+            Assert.Equal(new[] { "4", "y" }, new[] { existing["Id"], existing["Kept"] });
         }
 
         [Fact]

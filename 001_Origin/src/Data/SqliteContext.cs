@@ -690,7 +690,7 @@ namespace Origin.Data
             }
             if (type == typeof(DateTime) || type == typeof(DateTime?))
             {
-                return DbType.DateTime2;
+                return DbType.DateTime;
             }
             if (type == typeof(string))
             {

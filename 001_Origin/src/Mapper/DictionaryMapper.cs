@@ -41,5 +41,18 @@ namespace Origin.Mapper
             }
             return retval;
         }
+
+        /// <summary>
+        /// 目标为字典时，其成员即来源的键。
+        /// </summary>
+        protected override object Map(object from, object to, IDictionary<string, IMember> source, IDictionary<string, IMember> destination)
+        {
+            if (to is IDictionary<string, string> || to is IDictionary<string, object>)
+            {
+                Type valueType = to is IDictionary<string, string> ? typeof(string) : typeof(object);
+                destination = source.Keys.ToDictionary(key => key, key => (IMember)new DictionaryMember(key, valueType), StringComparer.OrdinalIgnoreCase);
+            }
+            return base.Map(from, to, source, destination);
+        }
     }
 }
