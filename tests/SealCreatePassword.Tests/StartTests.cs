@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Resources;
 using System.Threading;
 using SealCreatePassword.Model;
 using SealCreatePassword.Server;
@@ -26,6 +28,19 @@ namespace SealCreatePassword.Tests
             Assert.False(config.EnableSSL);
             Assert.StartsWith("http://127.0.0.1:", config.ServiceAddress);
             Assert.StartsWith("http://127.0.0.1:", config.SealAddress);
+
+            // App.xaml's StartupUri="Login.xaml" and Login's "new MainWindow()" load these compiled pages.
+            List<string> pages = new List<string>();
+            using (ResourceReader reader = new ResourceReader(typeof(ClientConfig).Assembly.GetManifestResourceStream("SealCreatePassword.g.resources")))
+            {
+                IDictionaryEnumerator entry = reader.GetEnumerator();
+                while (entry.MoveNext())
+                {
+                    pages.Add((string)entry.Key);
+                }
+            }
+            Assert.Contains("login.baml", pages);
+            Assert.Contains("mainwindow.baml", pages);
 
             ProgramFolder.Run(UpdateCheck);
         }
