@@ -50,6 +50,33 @@ namespace Origin.Tests
             Assert.True(exception == null || exception is CryptographicException, exception?.ToString());
         }
 
+        /// <summary>
+        /// 每次最多读出 5 字节的流，如网络流。
+        /// </summary>
+        class TrickleStream : MemoryStream
+        {
+            public TrickleStream(byte[] buffer) : base(buffer) { }
+            public override int Read(byte[] buffer, int offset, int count) { return base.Read(buffer, offset, Math.Min(count, 5)); }
+        }
+
+        [Fact]
+        public void SymmetricStreamsReadToTheirEnd()
+        {
+            byte[] bytes = Enumerable.Range(0, 100).Select(key => (byte)key).ToArray();
+            AESSymmetricProvider provider = new AESSymmetricProvider(CipherMode.CBC, PaddingMode.PKCS7, "seal", Encoding.UTF8, 16);
+            using (MemoryStream encrypted = new MemoryStream())
+            using (MemoryStream output = new MemoryStream())
+            {
+                provider.Encrypt(new TrickleStream(bytes), encrypted, "pw");
+                provider.Decrypt(new TrickleStream(encrypted.ToArray()), output, "pw");
+                Assert.Equal(bytes, output.ToArray());
+            }
+
+            // 缓冲区大小为 0 时取默认大小。
+            TripleDESSymmetricProvider unbuffered = new TripleDESSymmetricProvider(CipherMode.CBC, PaddingMode.PKCS7, "seal", Encoding.UTF8, 0);
+            Assert.Equal("盖章", unbuffered.Decrypt(unbuffered.Encrypt("盖章", "pw"), "pw"));
+        }
+
         [Fact]
         public void HashesMatchKnownValues()
         {
@@ -129,6 +156,7 @@ namespace Origin.Tests
                 Assert.Equal("SHA256WITHRSA", certificate.SignatureAlgorithm);
                 Assert.Equal(made.Thumbprint, certificate.Thumbprint);
                 Assert.Equal(40, certificate.IdentyNumber.Length);
+                Assert.Throws<InvalidOperationException>(() => certificate.Verify(X509RevocationMode.NoCheck));   // 自签名，不受信任
 
                 byte[] data = Encoding.UTF8.GetBytes("印章使用记录");
                 byte[] signature = certificate.Signature(data);

@@ -251,20 +251,17 @@ namespace Origin.Cryptography
         /// <param name="revocationMode">证书吊销检查模式。</param>
         public virtual void Verify(X509RevocationMode revocationMode)
         {
-            if (revocationMode != X509RevocationMode.NoCheck)
+            X509Chain chain = new X509Chain();
+
+            chain.ChainPolicy.RevocationMode = revocationMode;
+
+            chain.ChainPolicy.UrlRetrievalTimeout = TimeSpan.FromMilliseconds(5000);
+
+            chain.Build(this.Certificate);
+
+            if (chain.ChainStatus.Length > 0)
             {
-                X509Chain chain = new X509Chain();
-
-                chain.ChainPolicy.RevocationMode = revocationMode;
-
-                chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan(0, 0, 5000);
-
-                chain.Build(this.Certificate);
-
-                if (chain.ChainStatus.Length > 0)
-                {
-                    throw new InvalidOperationException(chain.ChainStatus[0].StatusInformation);
-                }
+                throw new InvalidOperationException(chain.ChainStatus[0].StatusInformation);
             }
         }
 
@@ -427,7 +424,6 @@ namespace Origin.Cryptography
                     if (this.HasPrivateKey)
                     {
                         // 兼容“Net Framework 4.0”
-                        ((RSACryptoServiceProvider)this.Certificate.PrivateKey).PersistKeyInCsp = false;
                         ((RSACryptoServiceProvider)this.Certificate.PrivateKey).Clear();
                     }
                 }

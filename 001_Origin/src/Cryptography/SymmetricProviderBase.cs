@@ -118,7 +118,7 @@ namespace Origin.Cryptography
                             do
                             {
                                 count = input.Read(bytes, 0, bytes.Length);
-                                if (count == bytes.Length)
+                                if (count > 0)
                                 {
                                     crypting.Write(bytes, 0, count);
                                     temporary.Seek(0, SeekOrigin.Begin);
@@ -126,7 +126,7 @@ namespace Origin.Cryptography
                                     temporary.SetLength(0);
                                 }
                             }
-                            while (count >= bytes.Length);
+                            while (count > 0);
                             crypting.Write(bytes, 0, count);
                             crypting.FlushFinalBlock();
                             temporary.Seek(0, SeekOrigin.Begin);
@@ -186,7 +186,7 @@ namespace Origin.Cryptography
                             do
                             {
                                 count = input.Read(bytes, 0, bytes.Length);
-                                if (count == BufferSize)
+                                if (count > 0)
                                 {
                                     crypting.Write(bytes, 0, count);
                                     temporary.Seek(0, SeekOrigin.Begin);
@@ -194,7 +194,7 @@ namespace Origin.Cryptography
                                     temporary.SetLength(0);
                                 }
                             }
-                            while (count >= BufferSize);
+                            while (count > 0);
                             crypting.Write(bytes, 0, count);
                             crypting.FlushFinalBlock();
                             temporary.Seek(0, SeekOrigin.Begin);

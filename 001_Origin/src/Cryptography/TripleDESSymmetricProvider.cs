@@ -41,6 +41,10 @@ namespace Origin.Cryptography
             {
                 password = "DEFAULT_PASSWORD_PLACEHOLDER";
             }
+            if (bufferSize <= 0)
+            {
+                bufferSize = 4096;
+            }
             this.Password = password;
             this.Encoding = encoding;
             this.Padding  = padding;
@@ -86,10 +90,10 @@ namespace Origin.Cryptography
             using (SHA1CryptoServiceProvider executer = new SHA1CryptoServiceProvider())
             {
                 byte[] bytes = executer.ComputeHash(this.Encoding.GetBytes(password));
-                byte[] result = new byte[32];
-                for (int index = 0; index < 2; index++)
+                byte[] result = new byte[8];
+                for (int index = 0; index < 1; index++)
                 {
-                    Buffer.BlockCopy(bytes, 0, result, index * 16, 16);
+                    Buffer.BlockCopy(bytes, 0, result, index * 8, 8);
                 }
                 return result;
             }
