@@ -40,6 +40,9 @@ namespace Origin.Tests
             Assert.Equal(new[] { "a", "b" }, site.Hosts.Select(key => key.Name));
             Assert.Equal(new[] { "127.0.0.1", "localhost" }, config.GetConfig<NameValueConfig[]>("Site.Hosts").Select(key => key.Value));
 
+            Assert.Equal("Seal", config.GetValue("OriginSite.Name"));   // 仅以根名开头，不是根
+            Assert.Equal("Seal", config.GetConfig<string>("OriginSite.Name"));
+
             Assert.False(config.Contains("Site.Missing"));
             Assert.Null(config.GetValue("Site.Missing"));
             Assert.Null(config.GetSection("Missing.Site"));

@@ -187,7 +187,7 @@ namespace Origin.Config
                 {
                     return this.Sections[name];
                 }
-                if (name.StartsWith(Document.Root.Name.ToString(), StringComparison.OrdinalIgnoreCase))
+                if ((name + ".").StartsWith(Document.Root.Name + ".", StringComparison.OrdinalIgnoreCase))
                 {
                     name = name.Remove(0, Document.Root.Name.ToString().Length);
                     name = name.TrimStart('.').TrimEnd('.');
@@ -253,7 +253,7 @@ namespace Origin.Config
                 this.Synchro.ExitReadLock();
             }
 
-            if (name.StartsWith(Document.Root.Name.ToString(), StringComparison.OrdinalIgnoreCase))
+            if ((name + ".").StartsWith(Document.Root.Name + ".", StringComparison.OrdinalIgnoreCase))
             {
                 name = name.Remove(0, Document.Root.Name.ToString().Length);
                 name = name.TrimStart('.').TrimEnd('.');
