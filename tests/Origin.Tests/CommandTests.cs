@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Messaging;
 using System.Threading;
 using System.Threading.Tasks;
 using Origin.Command;
@@ -128,6 +129,9 @@ namespace Origin.Tests
                 Task.Factory.StartNew(() => service.Receive(), CancellationToken.None, TaskCreationOptions.None, scheduler).Wait();
                 try
                 {
+                    // 无法还原的消息不可悄然丢弃：记入 Note\Command。
+                    MessageQueue queue = new MessageQueue(path) { Formatter = new XmlMessageFormatter(new[] { typeof(MessageData) }) };
+                    queue.Send(new Message() { Body = new MessageData() { Type = typeof(NoteCommand).AssemblyQualifiedName, Data = "{", Time = DateTime.Now } });
                     MessageCommandProxy proxy = new MessageCommandProxy(path);
                     CommandRoute route = new CommandRoute(proxy, new CommandService());
                     NoteCommand command = new NoteCommand() { CommandId = "n1", Text = "盖章" };
@@ -139,7 +143,8 @@ namespace Origin.Tests
                     NoteCommand handled;
                     if (!NoteHandler.Handled.TryTake(out handled, 15000))
                         return new[] { "not handled" };
-                    return new[] { handled.CommandId, handled.Text };
+                    string note = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Note", "Command", DateTime.Now.ToString("yyyy-MM-dd") + ".log");
+                    return new[] { handled.CommandId, handled.Text, File.Exists(note) ? "noted" : "silent" };
                 }
                 finally
                 {
@@ -156,15 +161,18 @@ namespace Origin.Tests
         [Fact]
         public void MessageCommandTravelsThroughTheQueue()
         {
-            AppDomain domain = AppDomain.CreateDomain("queue", null, new AppDomainSetup() { ApplicationBase = Path.GetDirectoryName(typeof(QueueSide).Assembly.Location) });
+            string directory = Path.GetDirectoryName(typeof(QueueSide).Assembly.Location) + Path.DirectorySeparatorChar;
+            AppDomain domain = AppDomain.CreateDomain("queue", null, new AppDomainSetup() { ApplicationBase = directory });
             try
             {
                 QueueSide side = (QueueSide)domain.CreateInstanceAndUnwrap(typeof(QueueSide).Assembly.FullName, typeof(QueueSide).FullName);
-                Assert.Equal(new[] { "n1", "盖章" }, side.Run(@".\private$\origin_tests_" + Guid.NewGuid().ToString("N")));
+                Assert.Equal(new[] { "n1", "盖章", "noted" }, side.Run(@".\private$\origin_tests_" + Guid.NewGuid().ToString("N")));
             }
             finally
             {
                 AppDomain.Unload(domain);
+                if (Directory.Exists(Path.Combine(directory, "Note", "Command")))
+                    Directory.Delete(Path.Combine(directory, "Note", "Command"), true);
             }
         }
     }

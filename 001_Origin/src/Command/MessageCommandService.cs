@@ -1,6 +1,7 @@
 using System;
 using System.Messaging;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
@@ -112,8 +113,10 @@ namespace Origin.Command
                             method.Invoke(this, new object[] { command });
                         }
                     }
-                    catch
+                    catch (Exception exception) when (!(exception is ThreadAbortException))
                     {
+                        NoteHelper.AddNote("~/Note/Command", "接收或执行消息队列命令时产生的异常", exception, true);
+                        Thread.Sleep(1000);
                     }
                 }
             });
