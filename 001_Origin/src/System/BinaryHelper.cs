@@ -38,7 +38,12 @@ namespace System
             {
                 input.Seek(0, System.IO.SeekOrigin.Begin);
                 byte[] bytes = new byte[input.Length];
-                input.Read(bytes, 0, bytes.Length);
+                int offset = 0;
+                int read = 0;
+                while (offset < bytes.Length && (read = input.Read(bytes, offset, bytes.Length - offset)) > 0)
+                {
+                    offset += read;
+                }
                 return bytes;
             }
             else

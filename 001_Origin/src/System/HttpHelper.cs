@@ -484,7 +484,7 @@ namespace System
 			{
 				return "Edge";
 			}
-			if (HttpContext.Current.Request.UserAgent.IndexOf("Chrome", StringComparison.OrdinalIgnoreCase) > 1 && HttpContext.Current.Request.UserAgent.IndexOf("Safari", StringComparison.OrdinalIgnoreCase) > 1)
+			if (HttpContext.Current.Request.UserAgent.IndexOf("Chrome", StringComparison.OrdinalIgnoreCase) > 1 && HttpContext.Current.Request.UserAgent.IndexOf(" 360", StringComparison.OrdinalIgnoreCase) > 1)
 			{
 				return "360";
 			}
@@ -575,7 +575,7 @@ namespace System
 			float num = 0f;
 			if (!string.IsNullOrWhiteSpace(version))
 			{
-				float.TryParse(version, out num);
+				float.TryParse(version, Globalization.NumberStyles.Float, Globalization.CultureInfo.InvariantCulture, out num);
 			}
 			return string.Format("{0} {1}", browserType, num.ToString("F1"));
 		}

@@ -60,6 +60,7 @@ namespace System
         /// <returns>返回值为空。</returns>
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
+            reader.Skip();
             return null;
         }
 

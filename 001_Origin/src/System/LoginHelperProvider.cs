@@ -52,15 +52,31 @@ namespace System
 		}
 		public bool ContainsKey(string key)
 		{
-			return this.UserKey.ContainsKey(key);
+			this.Synchro.EnterReadLock();
+			try
+			{
+				return this.UserKey.ContainsKey(key);
+			}
+			finally
+			{
+				this.Synchro.ExitReadLock();
+			}
 		}
 		public string ReturnValue(string key)
 		{
-			if (this.ContainsKey(key))
+			this.Synchro.EnterReadLock();
+			try
 			{
-				return this.UserKey[key];
+				if (this.ContainsKey(key))
+				{
+					return this.UserKey[key];
+				}
+				return "";
 			}
-			return "";
+			finally
+			{
+				this.Synchro.ExitReadLock();
+			}
 		}
 	}
 }

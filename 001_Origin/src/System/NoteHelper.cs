@@ -115,7 +115,7 @@ namespace System
 						DateTime.Now.ToString("HH:mm:ss"),
 						stage,
 						exception.Message,
-						exception.TargetSite.ToString(),
+						Convert.ToString(exception.TargetSite),
 						exception.StackTrace
 					});
 				}
@@ -126,7 +126,7 @@ namespace System
 						DateTime.Now.ToString("HH:mm:ss"),
 						stage,
 						exception.Message,
-						exception.TargetSite.ToString()
+						Convert.ToString(exception.TargetSite)
 					});
 				}
 				using (StreamWriter streamWriter = new StreamWriter(text, true))

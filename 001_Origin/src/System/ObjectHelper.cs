@@ -33,8 +33,12 @@ namespace System
             {
                 foreach (PropertyInfo prop in item.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
                 {
+                    if (prop.GetIndexParameters().Length > 0)
+                    {
+                        continue;
+                    }
                     object value = prop.GetValue(item, null);
-                    if (!removeEmpty || value != null)
+                    if (!removeEmpty || (value != null && !string.IsNullOrWhiteSpace(value.ToString())))
                     {
                         if (dict.ContainsKey(prop.Name))
                         {
@@ -85,6 +89,10 @@ namespace System
             {
                 foreach (PropertyInfo prop in item.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
                 {
+                    if (prop.GetIndexParameters().Length > 0)
+                    {
+                        continue;
+                    }
                     object value = prop.GetValue(item, null);
                     if (!removeEmpty || (value != null && !string.IsNullOrWhiteSpace(value.ToString())))
                     {

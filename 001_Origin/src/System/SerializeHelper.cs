@@ -273,7 +273,7 @@ namespace System
             {
                 throw new ArgumentNullException("input");
             }
-            return JsonDesrialize(JsonSerialize(input), input.GetType());
+            return JsonDesrialize(JsonSerialize(input, null, "o"), input.GetType());
         }
     }
 }

@@ -45,7 +45,7 @@ namespace System
             {
                 uHashcodeValue = uHashcodeValue * 33 + input[i];
             }
-            return uHashcodeValue & maxNumber;
+            return maxNumber == ulong.MaxValue ? uHashcodeValue : uHashcodeValue % (maxNumber + 1);
         }
 
         /// <summary>
@@ -65,6 +65,10 @@ namespace System
                 if (cset[i] > 65280 && cset[i] < 65375)
                 {
                     cset[i] = (char)(cset[i] - 65248);
+                }
+                else if (cset[i] == 12288)
+                {
+                    cset[i] = (char)32;
                 }
             }
             return new string(cset);
@@ -124,7 +128,7 @@ namespace System
 
             foreach (var prop in props)
             {
-                if (prop.PropertyType == typeof(string))
+                if (prop.PropertyType == typeof(string) && prop.CanWrite)
                 {
                     object value = prop.GetValue(input, null);
                     if (value == null)
