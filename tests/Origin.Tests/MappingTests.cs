@@ -21,6 +21,11 @@ namespace Origin.Tests
             public string Name { get; set; }
         }
 
+        public class Basket
+        {
+            public IList<string> Items { get; set; }
+        }
+
         static DataTable Table()
         {
             DataTable table = new DataTable();
@@ -63,6 +68,8 @@ namespace Origin.Tests
             Dictionary<string, string> existing = new Dictionary<string, string> { { "Id", "1" }, { "Kept", "y" } };
             mapping.Map(new Dictionary<string, object> { { "Id", 4 } }, existing);
             Assert.Equal(new[] { "4", "y" }, new[] { existing["Id"], existing["Kept"] });
+
+            Assert.Null(mapping.Map(new Basket(), new Basket { Items = new[] { "a" } }).Items);
         }
 
         [Fact]

@@ -52,7 +52,7 @@ namespace Origin.Mapper
             }
             if (from == null || from == DBNull.Value)
             {
-                if (toType.IsClass)
+                if (toType.IsClass || toType.IsInterface)
                 {
                     return null;
                 }
