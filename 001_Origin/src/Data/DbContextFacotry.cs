@@ -128,11 +128,12 @@ namespace Origin.Data
                     {
                         config.Type = "Master";
                     }
-                    // A later entry with the same name replaces an earlier one; with entries named
-                    // "Main" and "main", only the second remains.
+                    // A later entry with the same name replaces an earlier one and its listeners;
+                    // with entries named "Main" and "main", only the second remains.
                     if (this.Configs.ContainsKey(config.Name))
                     {
                         this.Configs.Remove(config.Name);
+                        this.Listeners.Remove(config.Name);
                     }
                     this.Configs.Add(config.Name, config);
                     if (!string.IsNullOrWhiteSpace(config.Listeners))
