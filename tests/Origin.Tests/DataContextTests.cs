@@ -30,6 +30,15 @@ namespace Origin.Tests
         public int? Age { get; set; }
     }
 
+    [Table("Tags")]
+    public class Tag
+    {
+        [Primary]
+        public int Id { get; set; }
+        [Column("Tag_Name")]
+        public string Title { get; set; }
+    }
+
     public class UserRepository : RepositoryBase<User>
     {
         public UserRepository(IDbContext context) : base(context) { }
@@ -76,6 +85,29 @@ namespace Origin.Tests
                 User user = context.ExecuteDataRow<User>("Select * From Users Where Id = @Id", new { Id = 7 });
                 Assert.Equal(new object[] { 7, "Sun", (int?)33, UserKind.Admin }, new object[] { user.Id, user.Name, user.Age, user.Kind });
                 Assert.Single(context.ExecuteDataTable<User>("Select * From Users"));
+            }
+        }
+
+        [Fact]
+        public void ConvertsScalarsToTheAskedType()
+        {
+            using (IDbContext context = Open())
+            {
+                Assert.Equal(0, context.ExecuteScalar<int>("Select Count(*) From Users"));
+                Assert.Null(context.ExecuteScalar<int?>("Select Max(Age) From Users Where Name = @Name", new { Name = "Li" }));
+            }
+        }
+
+        [Fact]
+        public void WritesMembersToTheirNamedColumns()
+        {
+            using (IDbContext context = Open())
+            {
+                context.ExecuteNonQuery("Drop Table If Exists Tags");
+                context.ExecuteNonQuery("Create Table Tags (Id Integer Primary Key, Tag_Name Text)");
+                context.Insert(new Tag { Id = 1, Title = "red" });
+                Assert.Equal(1, context.Update<Tag>(new Tag { Id = 1, Title = "blue" }));
+                Assert.Equal("blue", context.ExecuteScalar<string>("Select Tag_Name From Tags Where Id = @Id", new { Id = 1 }));
             }
         }
 
@@ -137,6 +169,24 @@ namespace Origin.Tests
                 Assert.Equal(new[] { true, true, false }, packages.Select(key => key.ObviousTransaction));
                 Assert.Equal(new[] { 1, 1, 0 }, packages.Select(key => key.UpdateCount));
                 Assert.Equal(1, packages[2].QueryCount);
+            }
+        }
+
+        [Fact]
+        public void BeginsAgainAfterAFailedCommit()
+        {
+            using (IDbContext context = Open())
+            {
+                context.ExecuteNonQuery("Drop Table If Exists Orders");
+                context.ExecuteNonQuery("Create Table Orders (Id Integer Primary Key, UserId Integer References Users(Id) Deferrable Initially Deferred)");
+                context.ExecuteNonQuery("PRAGMA foreign_keys = ON");
+                context.Begin();
+                context.ExecuteNonQuery("Insert Into Orders (Id, UserId) Values (1, 9)");
+                Assert.ThrowsAny<Exception>(() => context.Commit());
+                context.Begin();
+                context.Insert(new User { Id = 9, Name = "Qian" });
+                context.Commit();
+                Assert.True(context.Contains<User>(new { Id = 9 }));
             }
         }
 

@@ -34,6 +34,11 @@ namespace Origin.Data
             {
                 throw new InvalidOperationException(string.Format("不支持类型为{0}的成员初始化。", Member.MemberType.ToString()));
             }
+            ColumnAttribute column = member.GetCustomAttributes(false).FirstOrDefault(key => (typeof(ColumnAttribute).IsAssignableFrom(key.GetType()))) as ColumnAttribute;
+            if (column != null)
+            {
+                Name = column.ColumnName;
+            }
             if (member.GetCustomAttributes(false).FirstOrDefault(key => (typeof(PrimaryAttribute).IsAssignableFrom(key.GetType()))) != null)
             {
                 Primary = true;

@@ -343,6 +343,9 @@ namespace Origin.Data
                     this.Transaction.Rollback();
                 }
                 catch { }
+                // As after a successful commit, the finished transaction is cleared so that Begin
+                // can start a new one.
+                this.Transaction = null;
                 if (this.Listeners != null && this.Listeners.Length != 0)
                 {
                     this.Package.Success = false;
@@ -541,11 +544,11 @@ namespace Origin.Data
             // The shared command's text is replaced, so this call must finish before another call
             // on the same context starts.
             this.Command.CommandText = command;
-            // Parameters are replaced only when an array is given; a null array leaves whatever
-            // the previous call put on the shared command in place.
+            // The parameters of the previous call are cleared from the shared command, and those
+            // given, if any, take their place.
+            this.Parameters.Clear();
             if (parameters != null)
             {
-                this.Parameters.Clear();
                 this.Parameters.AddRange(parameters);
             }
             // With no listeners the method skips recording entirely and executes at the bottom.
@@ -648,10 +651,8 @@ namespace Origin.Data
         /// <returns>返回转换后的结果。</returns>
         public virtual T ExecuteScalar<T>(string command)
         {
-            // The result is unboxed, so T must match the returned type exactly; a database null
-            // arrives as DBNull and an empty result as null, and neither converts to a value type
-            // T.
-            return (T)this.ExecuteScalar(command, (DbParameter[])null);
+            // Passes through the parameter overload, which converts the result to T.
+            return this.ExecuteScalar<T>(command, (DbParameter[])null);
         }
 
         /// <summary>
@@ -672,11 +673,10 @@ namespace Origin.Data
                 this.Connection.Open();
             }
             this.Command.CommandText = command;
-            // As in ExecuteNonQuery, a null array keeps the parameters already on the shared
-            // command.
+            // As in ExecuteNonQuery, the parameters already on the shared command are cleared.
+            this.Parameters.Clear();
             if (parameters != null)
             {
-                this.Parameters.Clear();
                 this.Parameters.AddRange(parameters);
             }
             if (this.Listeners != null && this.Listeners.Length != 0)
@@ -744,9 +744,14 @@ namespace Origin.Data
         /// <returns>返回转换后的结果。</returns>
         public virtual T ExecuteScalar<T>(string command, DbParameter[] parameters)
         {
-            // Uses the same unboxing cast as the parameterless generic overload, with the same
-            // type rules.
-            return (T)this.ExecuteScalar(command, parameters);
+            // A database null (DBNull) and an empty result (null) become default(T); any other
+            // value of another type is converted, e.g. SQLite's Int64 count to int.
+            object value = this.ExecuteScalar(command, parameters);
+            if (value == null || value == DBNull.Value)
+            {
+                return default(T);
+            }
+            return value is T ? (T)value : (T)System.Convert.ChangeType(value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
         }
 
         #endregion
@@ -781,9 +786,9 @@ namespace Origin.Data
                 this.Connection.Open();
             }
             this.Command.CommandText = command;
+            this.Parameters.Clear();
             if (parameters != null)
             {
-                this.Parameters.Clear();
                 this.Parameters.AddRange(parameters);
             }
             if (this.Listeners != null && this.Listeners.Length != 0)
@@ -887,9 +892,9 @@ namespace Origin.Data
                 this.Connection.Open();
             }
             this.Command.CommandText = command;
+            this.Parameters.Clear();
             if (parameters != null)
             {
-                this.Parameters.Clear();
                 this.Parameters.AddRange(parameters);
             }
             if (this.Listeners != null && this.Listeners.Length != 0)
@@ -989,8 +994,8 @@ namespace Origin.Data
                 this.Connection.Open();
             }
             this.Command.CommandText = command;
-            // Unlike the other execute methods, this one always clears the parameter collection,
-            // so a call without parameters never inherits those of the previous call.
+            // As in the other execute methods, the parameter collection is always cleared, so a
+            // call without parameters never inherits those of the previous call.
             this.Parameters.Clear();
             if (parameters != null)
             {

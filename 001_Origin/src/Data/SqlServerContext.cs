@@ -87,7 +87,12 @@ namespace Origin.Data
             {
                 throw new ArgumentNullException("command");
             }
-            return (T)ExecuteScalar(command, model);
+            object value = this.ExecuteScalar(command, model);
+            if (value == null || value == DBNull.Value)
+            {
+                return default(T);
+            }
+            return value is T ? (T)value : (T)System.Convert.ChangeType(value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
         }
         /// <summary>
         /// 返回结果集中的第一行并转换成指定的类型。
@@ -253,11 +258,11 @@ namespace Origin.Data
             StringBuilder sb = new StringBuilder("\r\n Where 1=1 ");
             foreach (IDbColumn key in keys)
             {
-                if (!members.ContainsKey(key.Name))
+                if (!members.ContainsKey(key.Member.Name))
                 {
                     throw new InvalidOperationException(string.Format("类型{0}中找不到名称为{1}的主键信息。", model.GetType().FullName, key.Name));
                 }
-                object value = GetValue(members[key.Name], model);
+                object value = GetValue(members[key.Member.Name], model);
                 sb.AppendFormat("\r\n And [{1}] ={0}{1}", ParameterPrefix, key.Name);
                 parameters.Add(CreateParameter(key.Name, Convert(key.Type), key.Length, value));
             }
@@ -303,11 +308,11 @@ namespace Origin.Data
             StringBuilder sb = new StringBuilder("\r\n Where 1=1 ");
             foreach (IDbColumn key in keys)
             {
-                if (!members.ContainsKey(key.Name))
+                if (!members.ContainsKey(key.Member.Name))
                 {
                     throw new InvalidOperationException(string.Format("类型{0}中找不到名称为{1}的主键信息。", model.GetType().FullName, key.Name));
                 }
-                object value = GetValue(members[key.Name], model);
+                object value = GetValue(members[key.Member.Name], model);
                 sb.AppendFormat("\r\n And [{1}] = {0}{1}", ParameterPrefix, key.Name);
                 parameters.Add(CreateParameter(key.Name, Convert(key.Type), key.Length, value));
             }
@@ -395,19 +400,19 @@ namespace Origin.Data
 
             foreach (IDbColumn key in keys)
             {
-                if (!members.ContainsKey(key.Name))
+                if (!members.ContainsKey(key.Member.Name))
                 {
                     throw new InvalidOperationException(string.Format("类型{0}中找不到名称为{1}的主键信息。", model.GetType().FullName, key.Name));
                 }
-                object value = GetValue(members[key.Name], model);
+                object value = GetValue(members[key.Member.Name], model);
                 keyValue.AppendFormat("\r\n And [{1}] = {0}{1}", ParameterPrefix, key.Name);
                 p1.Add(CreateParameter(key.Name, Convert(key.Type), key.Length, value));
             }
             foreach (IDbColumn column in columns)
             {
-                if (members.ContainsKey(column.Name))
+                if (members.ContainsKey(column.Member.Name))
                 {
-                    object value = GetValue(members[column.Name], model);
+                    object value = GetValue(members[column.Member.Name], model);
                     if (null == value) value = DBNull.Value;
                     values.AppendFormat("\r\n [{0}] = {1}{0},", column.Name, ParameterPrefix);
                     p2.Add(CreateParameter(column.Name, Convert(column.Type), column.Length, value));
@@ -453,11 +458,11 @@ namespace Origin.Data
             StringBuilder sb = new StringBuilder("\r\n Where 1=1 ");
             foreach (IDbColumn key in keys)
             {
-                if (!members.ContainsKey(key.Name))
+                if (!members.ContainsKey(key.Member.Name))
                 {
                     throw new InvalidOperationException(string.Format("类型{0}中找不到名称为{1}的主键信息。", model.GetType().FullName, key.Name));
                 }
-                object value = GetValue(members[key.Name], model);
+                object value = GetValue(members[key.Member.Name], model);
                 sb.AppendFormat("\r\n And [{1}] = {0}{1}", ParameterPrefix, key.Name);
                 parameters.Add(CreateParameter(key.Name, Convert(key.Type), key.Length, value));
             }
@@ -537,8 +542,8 @@ namespace Origin.Data
                 tableName = template.TableName;
             }
             QueryCommand qc = BuildQueryCommand(template, pageModel, true);
-            string scalarCommand = string.Format(" Select Count(*) TotalRecord From {0} {1} ", tableName, qc.Command);
-            string command = string.Format(" Select * From (Select Row_Number() Over(Order By {0} {1}) As RowIndex,{2} From {3} {4} ) As Temp \r\n Where RowIndex>{5} And RowIndex<={6}",
+            string scalarCommand = string.Format(" Select Count(*) TotalRecord From [{0}] {1} ", tableName, qc.Command);
+            string command = string.Format(" Select * From (Select Row_Number() Over(Order By {0} {1}) As RowIndex,{2} From [{3}] {4} ) As Temp \r\n Where RowIndex>{5} And RowIndex<={6}",
                orderBy,
                orderType == OrderType.Asc ? "Asc" : "Desc",
                string.IsNullOrWhiteSpace(display) ? "*" : display,
@@ -599,8 +604,8 @@ namespace Origin.Data
                    && !string.IsNullOrWhiteSpace(key.Value.ToString()))
                 .ToArray();
 
-            string scalarCommand = string.Format(" Select Count(*) TotalRecord From {0} {1} ", tableName, queryCommand);
-            string command = string.Format(" Select * From (Select Row_Number() Over(Order By {0} {1}) As RowIndex,{2} From {3} {4} ) As Temp \r\n Where RowIndex>{5} And RowIndex<={6}",
+            string scalarCommand = string.Format(" Select Count(*) TotalRecord From [{0}] {1} ", tableName, queryCommand);
+            string command = string.Format(" Select * From (Select Row_Number() Over(Order By {0} {1}) As RowIndex,{2} From [{3}] {4} ) As Temp \r\n Where RowIndex>{5} And RowIndex<={6}",
                orderBy,
                orderType == OrderType.Asc ? "Asc" : "Desc",
                string.IsNullOrWhiteSpace(display) ? "*" : display,
@@ -664,12 +669,12 @@ namespace Origin.Data
                 {
                     if (attr.Type == QueryType.Equal)
                     {
-                        sb.AppendFormat("\r\n And {0} = {1}{2} ", column.Name, ParameterPrefix, member.Name);
+                        sb.AppendFormat("\r\n And [{0}] = {1}{2} ", column.Name, ParameterPrefix, member.Name);
                         parameters.Add(CreateParameter(member.Name, Convert(column.Type), column.Length, value));
                     }
                     else if (attr.Type == QueryType.NotEqual)
                     {
-                        sb.AppendFormat("\r\n And {0} != {1}{2} ", column.Name, ParameterPrefix, member.Name);
+                        sb.AppendFormat("\r\n And [{0}] != {1}{2} ", column.Name, ParameterPrefix, member.Name);
                         parameters.Add(CreateParameter(member.Name, Convert(column.Type), column.Length, value));
                     }
                     else if (attr.Type == QueryType.Greater)

@@ -63,7 +63,12 @@ namespace Origin.Data
             {
                 throw new ArgumentNullException("command");
             }
-            return (T)((object)this.ExecuteScalar(command, model));
+            object value = this.ExecuteScalar(command, model);
+            if (value == null || value == DBNull.Value)
+            {
+                return default(T);
+            }
+            return value is T ? (T)value : (T)System.Convert.ChangeType(value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
         }
 
         public override T ExecuteDataRow<T>(string command)
@@ -180,11 +185,11 @@ namespace Origin.Data
             StringBuilder orderBuilder = new StringBuilder();
             foreach (var item in primarys)
             {
-                if (!members.ContainsKey(item.Name))
+                if (!members.ContainsKey(item.Member.Name))
                 {
                     throw new InvalidOperationException(string.Format("类型{0}中找不到名称为{1}的主键信息。", model.GetType().FullName, item.Name));
                 }
-                var value = this.GetValue(members[item.Name], model);
+                var value = this.GetValue(members[item.Member.Name], model);
                 primaryBuilder.AppendFormat("\r\n And [{1}] ={0}{1}", this.ParameterPrefix, item.Name);
                 orderBuilder.AppendFormat("{0},", item.Name);
                 parameters.Add(CreateParameter(item.Name, this.Convert(item.Type), item.Length, value));
@@ -223,11 +228,11 @@ namespace Origin.Data
             StringBuilder builder = new StringBuilder("\r\n Where 1=1 ");
             foreach (var item in primarys)
             {
-                if (!members.ContainsKey(item.Name))
+                if (!members.ContainsKey(item.Member.Name))
                 {
                     throw new InvalidOperationException(string.Format("类型{0}中找不到名称为{1}的主键信息。", model.GetType().FullName, item.Name));
                 }
-                var value = this.GetValue(members[item.Name], model);
+                var value = this.GetValue(members[item.Member.Name], model);
                 builder.AppendFormat("\r\n And [{1}] = {0}{1}", this.ParameterPrefix, item.Name);
                 parameters.Add(CreateParameter(item.Name, this.Convert(item.Type), item.Length, value));
             }
@@ -291,19 +296,19 @@ namespace Origin.Data
             StringBuilder columnBuilder = new StringBuilder();
             foreach (var item in primarys)
             {
-                if (!members.ContainsKey(item.Name))
+                if (!members.ContainsKey(item.Member.Name))
                 {
                     throw new InvalidOperationException(string.Format("类型{0}中找不到名称为{1}的主键信息。", model.GetType().FullName, item.Name));
                 }
-                var value = this.GetValue(members[item.Name], model);
+                var value = this.GetValue(members[item.Member.Name], model);
                 primaryBuilder.AppendFormat("\r\n And [{1}] = {0}{1}", this.ParameterPrefix, item.Name);
                 paramPrimarys.Add(CreateParameter(item.Name, Convert(item.Type), item.Length, value));
             }
             foreach (var item in columns)
             {
-                if (members.ContainsKey(item.Name))
+                if (members.ContainsKey(item.Member.Name))
                 {
-                    var value = this.GetValue(members[item.Name], model);
+                    var value = this.GetValue(members[item.Member.Name], model);
                     if (value == null)
                     {
                         value = DBNull.Value;
@@ -340,11 +345,11 @@ namespace Origin.Data
             StringBuilder builder = new StringBuilder("\r\n Where 1=1 ");
             foreach (var item in primarys)
             {
-                if (!members.ContainsKey(item.Name))
+                if (!members.ContainsKey(item.Member.Name))
                 {
                     throw new InvalidOperationException(string.Format("类型{0}中找不到名称为{1}的主键信息。", model.GetType().FullName, item.Name));
                 }
-                var value = this.GetValue(members[item.Name], model);
+                var value = this.GetValue(members[item.Member.Name], model);
                 builder.AppendFormat("\r\n And [{1}] = {0}{1}", this.ParameterPrefix, item.Name);
                 parameters.Add(CreateParameter(item.Name, Convert(item.Type), item.Length, value));
             }
@@ -407,8 +412,8 @@ namespace Origin.Data
                 tableName = template.TableName;
             }
             QueryCommand command = this.BuildQueryCommand(template, pageModel, true);
-            string countQuery = string.Format(" Select Count(*) TotalRecord From {0}{1} ", tableName, command.Command);
-            string dataQuery = string.Format(" Select {0} From {1}{2} Order By {3} {4} Limit {5} Offset {6}", string.IsNullOrWhiteSpace(display) ? "*" : display, tableName, command.Command, orderBy, orderType == OrderType.Asc ? "Asc" : "Desc", pageModel.PageSize, pageModel.CurrentIndex == 1 ? 0 : (pageModel.CurrentIndex - 1) * pageModel.PageSize);
+            string countQuery = string.Format(" Select Count(*) TotalRecord From [{0}]{1} ", tableName, command.Command);
+            string dataQuery = string.Format(" Select {0} From [{1}]{2} Order By {3} {4} Limit {5} Offset {6}", string.IsNullOrWhiteSpace(display) ? "*" : display, tableName, command.Command, orderBy, orderType == OrderType.Asc ? "Asc" : "Desc", pageModel.PageSize, pageModel.CurrentIndex == 1 ? 0 : (pageModel.CurrentIndex - 1) * pageModel.PageSize);
             var total = int.Parse(base.ExecuteScalar(countQuery, command.Parameters).ToString());
             var table = base.ExecuteDataTable(dataQuery, command.Parameters);
             return new DbPage<T>(pageModel.PageSize, pageModel.CurrentIndex, total % pageModel.PageSize == 0 ? total / pageModel.PageSize : total / pageModel.PageSize + 1, total, (IEnumerable<T>)this.Mapper.Map(table, typeof(T[])));
@@ -449,8 +454,8 @@ namespace Origin.Data
                 tableName = template.TableName;
             }
             var parameters = GetParameters(pageModel).Where(key => key.ParameterName != "PageSize" && key.ParameterName != "CurrentIndex").ToArray();
-            string countQuery = string.Format(" Select Count(*) TotalRecord From {0}{1} ", tableName, queryCommand);
-            string dataQuery = string.Format(" Select {0} From {1}{2} Order By {3} {4} Limit {5} Offset {6}", string.IsNullOrWhiteSpace(display) ? "*" : display, tableName, queryCommand, orderBy, orderType == OrderType.Asc ? "Asc" : "Desc", pageModel.PageSize, pageModel.CurrentIndex == 1 ? 0 : (pageModel.CurrentIndex - 1) * pageModel.PageSize);
+            string countQuery = string.Format(" Select Count(*) TotalRecord From [{0}]{1} ", tableName, queryCommand);
+            string dataQuery = string.Format(" Select {0} From [{1}]{2} Order By {3} {4} Limit {5} Offset {6}", string.IsNullOrWhiteSpace(display) ? "*" : display, tableName, queryCommand, orderBy, orderType == OrderType.Asc ? "Asc" : "Desc", pageModel.PageSize, pageModel.CurrentIndex == 1 ? 0 : (pageModel.CurrentIndex - 1) * pageModel.PageSize);
             var total = int.Parse(base.ExecuteScalar(countQuery, parameters).ToString());
             var table = base.ExecuteDataTable(dataQuery, parameters);
             return new DbPage<T>(pageModel.PageSize, pageModel.CurrentIndex, total % pageModel.PageSize == 0 ? total / pageModel.PageSize : total / pageModel.PageSize + 1, total, (IEnumerable<T>)this.Mapper.Map(table, typeof(T[])));
@@ -496,13 +501,13 @@ namespace Origin.Data
                     //值相等
                     case QueryType.Equal:
                         {
-                            builder.AppendFormat("\r\n And {0} = {1}{2} ", col.Name, this.ParameterPrefix, member.Name);
+                            builder.AppendFormat("\r\n And [{0}] = {1}{2} ", col.Name, this.ParameterPrefix, member.Name);
                             parameters.Add(CreateParameter(member.Name, Convert(col.Type), col.Length, value));
                             break;
                         }
                     case QueryType.NotEqual:
                         {
-                            builder.AppendFormat("\r\n And {0} != {1}{2} ", col.Name, this.ParameterPrefix, member.Name);
+                            builder.AppendFormat("\r\n And [{0}] != {1}{2} ", col.Name, this.ParameterPrefix, member.Name);
                             parameters.Add(CreateParameter(member.Name, Convert(col.Type), col.Length, value));
                             break;
                         }
