@@ -70,6 +70,7 @@ namespace SealSoftDog.Tests
                 Assert.Equal("1", read.SignetType);
                 Assert.Equal(march, read.SealDate);
                 Assert.True(use.isExist(read));
+                Assert.Null(use.GetSignetRecord("U9"));
 
                 // 再次添加同一编号：旧记录与旧附件被替换
                 Assert.True(use.Add(Record("U1", march, "市税务局"), new List<ModelAnnex> { Annex("U1", "c", march) }));
@@ -85,6 +86,22 @@ namespace SealSoftDog.Tests
                 Assert.Equal("人民银行", use.GetSignetRecord("U2").SendToUnits);
                 Assert.Equal(1, Signet_Annex.signetAnnex.GetAnnexInfo("U2").Rows.Count);
                 Assert.ThrowsAny<Exception>(() => use.Update(Record("U9", march, "无"), null));
+            }
+        }
+
+        [Fact]
+        public void UpdateWithoutANewDateKeepsTheDate()
+        {
+            using (Prepare())
+            {
+                Signet_Use use = Signet_Use.signet_record;
+                DateTime march = new DateTime(2024, 3, 1, 9, 30, 0);
+                Assert.True(use.Add(Record("U1", march, "市税务局"), null));
+                // DateTime.MaxValue：不改盖章日期，只改其余字段
+                Assert.True(use.Update(Record("U1", DateTime.MaxValue, "人民银行"), null));
+                ModelSignet_Use read = use.GetSignetRecord("U1");
+                Assert.Equal(march, read.SealDate);
+                Assert.Equal("人民银行", read.SendToUnits);
             }
         }
 

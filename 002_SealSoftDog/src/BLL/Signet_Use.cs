@@ -226,7 +226,7 @@ namespace Seal.SoftDog.BLL
             using (OleDbConnection conn = AllHelper.Connection.GetConnection)
             {
                 DataTable dt = Dal.Signet_Use.signet_Record.Search(conn, DateTime.MaxValue, DateTime.MinValue, usedId);
-                if (dt == null || dt.Rows.Count < 0)
+                if (dt == null || dt.Rows.Count < 1)
                 {
                     return null;
                 }

@@ -180,10 +180,13 @@ namespace Seal.SoftDog.Dal
                 param.Add(OleDbExecute.MakeInParam("@SignetUser", OleDbType.Char, 6,SignetUser));
             }
 
+            //不改盖章日期时，去掉第一个字段前的逗号
+            commString.Replace("Set ,", "Set").Replace("Set,", "Set");
             commString.Append(" Where UsedId=@UsedId");
             param.Add(OleDbExecute.MakeInParam("@UsedId", OleDbType.Char, 32, (object)UsedId ?? DBNull.Value));
             comm.CommandText = commString.ToString();
 
+            comm.Parameters.Clear();
             comm.Parameters.AddRange(param.ToArray());
             return comm.ExecuteNonQuery() > 0;
         }
