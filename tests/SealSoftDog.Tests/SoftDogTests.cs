@@ -1,5 +1,6 @@
 using System;
 using Seal.SoftDog.BLL;
+using Seal.SoftDog.Dal;
 using Xunit;
 
 namespace SealSoftDog.Tests
@@ -76,6 +77,18 @@ namespace SealSoftDog.Tests
             Assert.True(dog.Clear());
             Assert.Equal("", dog.GetCorporationId());
             Assert.True(dog.IsPasswordNull());
+        }
+
+        [Fact]
+        public void ClearingCellsClearsTheEndCell()
+        {
+            TestKey.Prepare(KeyPassword);
+            DSoftDog key = new DSoftDog();
+            Assert.True(key.Init(KeyPassword));
+            Assert.True(key.SoftDogWrite(24, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 }, 25));
+            Assert.True(key.Clear(24, 25));
+            Assert.Equal(new byte[16], key.SoftDogRead(24, 25));
+            key.SoftDogClose();
         }
     }
 }

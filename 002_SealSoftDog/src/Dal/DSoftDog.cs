@@ -176,7 +176,7 @@ namespace Seal.SoftDog.Dal
 				throw new Exception("分区的起始地址大于结束地址");
 			}
 			int fxStatus = 0;
-			for (int i = Start; i < Ending; i++)
+			for (int i = Start; i <= Ending; i++)
 			{
 				byte[] value = new byte[DSoftDog.PER_CELL_SIZE];
 				fxStatus = DSoftDog.fx_KeyWrite(value, i);
@@ -189,7 +189,7 @@ namespace Seal.SoftDog.Dal
 		}
 		public bool Clear(int Start)
 		{
-			if (Start > 24 || Start < 0)
+			if (Start > DSoftDog.CELL_COUNT_OF_EACH_CLUSTER - 1 || Start < 0)
 			{
 				throw new Exception(string.Format("编号为[{0}]的分区不在有效分区[0-200]之间", Start));
 			}
