@@ -43,7 +43,7 @@ namespace Seal.SoftDog.AllHelper
         }
 
         private static OleDbCommand prepareOleDbCommand(OleDbCommand command, OleDbConnection conn,
-                                     string commandText, List<OleDbParameter> commandParameters)
+                                     string commandText, List<OleDbParameter> commandParameters, OleDbTransaction trans = null)
         {
             if (command == null)
             {
@@ -56,6 +56,7 @@ namespace Seal.SoftDog.AllHelper
 
             //为command赋值
             command.Connection = conn;
+            command.Transaction = trans;
             command.CommandText = commandText;
 
             //如果有命令参数(Parameters)，则依次添加
@@ -110,12 +111,13 @@ namespace Seal.SoftDog.AllHelper
         /// <param name="conn">外部事务连接</param>
         /// <param name="commandText">命令SQL语句文本</param>
         /// <param name="commandParameters">SQL语句的参数数组（如果用存储过程，则视为存储过程参数）</param>
+        /// <param name="trans">连接上的外部事务</param>
         /// <returns></returns>
         public static int ExecuteNonQuery(OleDbConnection conn, string commandText,
-                                          List<OleDbParameter> commandParameters)
+                                          List<OleDbParameter> commandParameters, OleDbTransaction trans = null)
         {
             OleDbCommand command = new OleDbCommand();
-            command = OleDbExecute.prepareOleDbCommand(command, conn, commandText, commandParameters);
+            command = OleDbExecute.prepareOleDbCommand(command, conn, commandText, commandParameters, trans);
 
             int val = command.ExecuteNonQuery();
             command.Parameters.Clear();
@@ -152,12 +154,13 @@ namespace Seal.SoftDog.AllHelper
         /// <param name="conn">外部事务连接</param>
         /// <param name="commText">命令SQL语句文本</param>
         /// <param name="commParameters">SQL语句的参数数组（如果用存储过程，则视为存储过程参数）</param>
+        /// <param name="trans">连接上的外部事务</param>
         /// <returns></returns>
         public static DataTable ExecuteDataTable(OleDbConnection conn, string commText,
-                                List<OleDbParameter> commParameters)
+                                List<OleDbParameter> commParameters, OleDbTransaction trans = null)
         {
             OleDbCommand comm = new OleDbCommand();
-            comm = OleDbExecute.prepareOleDbCommand(comm, conn, commText, commParameters);
+            comm = OleDbExecute.prepareOleDbCommand(comm, conn, commText, commParameters, trans);
 
             using (OleDbDataAdapter ada = new OleDbDataAdapter(comm))
             {
@@ -198,12 +201,13 @@ namespace Seal.SoftDog.AllHelper
         /// <param name="conn">外部事务连接</param>
         /// <param name="commText">命令SQL语句文本</param>
         /// <param name="commParameters">SQL语句的参数数组（如果用存储过程，则视为存储过程参数）</param>
+        /// <param name="trans">连接上的外部事务</param>
         /// <returns></returns>
         public static DataSet ExecuteDataSet(OleDbConnection conn, string commText,
-                                List<OleDbParameter> commParameters)
+                                List<OleDbParameter> commParameters, OleDbTransaction trans = null)
         {
             OleDbCommand comm = new OleDbCommand();
-            comm = OleDbExecute.prepareOleDbCommand(comm, conn, commText, commParameters);
+            comm = OleDbExecute.prepareOleDbCommand(comm, conn, commText, commParameters, trans);
 
             using (OleDbDataAdapter ada = new OleDbDataAdapter(comm))
             {
@@ -248,12 +252,13 @@ namespace Seal.SoftDog.AllHelper
         /// <param name="conn">外部传入的连接，主要用于处理存在事务的情形</param>
         /// <param name="commText">命令SQL语句文本</param>
         /// <param name="commParameters">SQL语句的参数数组（如果用存储过程，则视为存储过程参数）</param>
+        /// <param name="trans">连接上的外部事务</param>
         /// <returns></returns>
         public static DataRow ExecuteDataRow(OleDbConnection conn, string commText,
-                                List<OleDbParameter> commParameters)
+                                List<OleDbParameter> commParameters, OleDbTransaction trans = null)
         {
             OleDbCommand comm = new OleDbCommand();
-            comm = OleDbExecute.prepareOleDbCommand(comm, conn, commText, commParameters);
+            comm = OleDbExecute.prepareOleDbCommand(comm, conn, commText, commParameters, trans);
 
             using (OleDbDataAdapter ada = new OleDbDataAdapter(comm))
             {

@@ -31,7 +31,7 @@ namespace Seal.SoftDog.BLL
                 Dal.Telephone tlPhoneDAL = new Dal.Telephone();
                 List<string> tlphoneList= new List<string>();
                 DataTable queryData = tlPhoneDAL.GetTelphone(conn, AreaId);
-                if(queryData!=null && queryData.Rows.Count < 1)
+                if(queryData==null || queryData.Rows.Count < 1)
                 {
                     return null;
                 }
