@@ -193,6 +193,7 @@ namespace Seal.SoftDog.BLL
             NameValueComment code = new NameValueComment();
             code.Name = name;
             code.Value = value;
+            code.Comment = comment;
             return this.AddCode("CODE_SignetType", code);
         }
 
@@ -220,6 +221,7 @@ namespace Seal.SoftDog.BLL
             NameValueComment code = new NameValueComment();
             code.Name = name;
             code.Value = value;
+            code.Comment = comment;
             return this.AddCode("CODE_Custodian", code);
         }
 
@@ -247,6 +249,7 @@ namespace Seal.SoftDog.BLL
             NameValueComment code = new NameValueComment();
             code.Name = name;
             code.Value = value;
+            code.Comment = comment;
             return this.AddCode("CODE_Section", code);
         }
 
@@ -274,6 +277,7 @@ namespace Seal.SoftDog.BLL
             NameValueComment code = new NameValueComment();
             code.Name = name;
             code.Value = value;
+            code.Comment = comment;
             return this.AddCode("CODE_User", code);
         }
 
@@ -370,7 +374,10 @@ namespace Seal.SoftDog.BLL
 
             using (OleDbConnection conn = Connection.GetConnection)
             {
-                return Seal.SoftDog.Dal.CodeShare.codeTable.DeleteCode(conn, tableName, value);
+                bool result = Seal.SoftDog.Dal.CodeShare.codeTable.DeleteCode(conn, tableName, value);
+                //刷新字典
+                this.Init();
+                return result;
             }
         }
     }

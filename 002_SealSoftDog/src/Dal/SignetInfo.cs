@@ -71,7 +71,7 @@ namespace Seal.SoftDog.Dal
                 else if (item.Key.Equals("SignetTypeName"))
                 {
                     sql += string.Format(" and {0} like @{0}",item.Key);
-                    param.Add(OleDbExecute.MakeInParam(string.Format("@{0}", item.Key), OleDbType.VarChar, 30, "%" + (item.Value.Remove(item.Value.LastIndexOf("专用章") > 0 ? item.Value.LastIndexOf("专用章") : item.Value.Length - 1)) + "%"));
+                    param.Add(OleDbExecute.MakeInParam(string.Format("@{0}", item.Key), OleDbType.VarChar, 30, "%" + (item.Value.Remove(item.Value.LastIndexOf("专用章") > 0 ? item.Value.LastIndexOf("专用章") : Math.Max(item.Value.Length - 1, 0))) + "%"));
                 }
                 else
                 {
