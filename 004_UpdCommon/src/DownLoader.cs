@@ -86,6 +86,8 @@ namespace UpdCommon
             fileMd5 = serverFileMD5;
             //下载完成标识
             Complete = false;
+            //清除上次下载留下的异常标志
+            Flag.ExceptionFlag = false;
         }
         /// <summary>
         /// 已下载大小
@@ -228,7 +230,7 @@ namespace UpdCommon
                 {
                     try
                     {
-                        if (null != t && (t.ThreadState != ThreadState.Stopped || t.ThreadState != ThreadState.Aborted))
+                        if (null != t && t != Thread.CurrentThread && t.ThreadState != ThreadState.Stopped && t.ThreadState != ThreadState.Aborted)
                             t.Abort();
                     }
                     catch { }

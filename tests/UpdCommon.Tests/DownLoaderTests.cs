@@ -17,6 +17,8 @@ namespace UpdCommon.Tests
             public readonly byte[] Data = new byte[40001];
             public readonly string Url;
             public readonly string Target = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "pkg.zip");
+            //为 true 时分段请求返回 500
+            public volatile bool FailRanges;
             private readonly HttpListener listener = new HttpListener();
 
             public FileServer()
@@ -41,6 +43,12 @@ namespace UpdCommon.Tests
                     try { c = listener.GetContext(); } catch { return; }
                     int start = 0, end = Data.Length - 1;
                     string range = c.Request.Headers["Range"];
+                    if (range != null && FailRanges)
+                    {
+                        c.Response.StatusCode = 500;
+                        c.Response.Close();
+                        continue;
+                    }
                     if (range != null)
                     {
                         string[] r = range.Substring("bytes=".Length).Split('-');
@@ -104,6 +112,32 @@ namespace UpdCommon.Tests
                 Assert.True(done.WaitOne(30000));
                 Assert.NotNull(error);
                 Assert.False(loader.Complete);
+            }
+        }
+
+        [Fact]
+        public void NetworkErrorRaisesDownExceptionAndNextDownloadRuns()
+        {
+            ProgramFolder.Run(NetworkError);
+        }
+
+        private static void NetworkError()
+        {
+            using (FileServer server = new FileServer())
+            {
+                server.FailRanges = true;
+                DownLoader failed = new DownLoader(2, server.Url, server.Target, server.Md5());
+                ManualResetEvent raised = new ManualResetEvent(false);
+                failed.downException += (s, e) => { if (e.Exception is WebException) raised.Set(); };
+                failed.Start();
+                Assert.True(raised.WaitOne(5000));
+
+                // 上次下载的异常不影响下一次下载。
+                server.FailRanges = false;
+                DownLoader loader = new DownLoader(2, server.Url, server.Target, server.Md5());
+                loader.Start();
+                Assert.True(SpinWait.SpinUntil(() => loader.Complete, 10000));
+                Assert.Equal(server.Data, File.ReadAllBytes(server.Target));
             }
         }
     }
