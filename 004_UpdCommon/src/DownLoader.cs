@@ -159,6 +159,7 @@ namespace UpdCommon
         {
             Stream hrs = null;//下载文件的网络读取流
             Stream fsWriter = null;//往文件写的流
+            bool allDone = false;//是否最后一条完成的线程
 
             try
             {
@@ -172,7 +173,8 @@ namespace UpdCommon
                 if (Flag.ExceptionFlag)
                     return;
                 //将创建的临时文件实现路径添加到路径容器
-                tmpFiles.Add(path);
+                lock (locker)
+                    tmpFiles.Add(path);
 
                 //创建WEB访问对象
                 HttpWebRequest hwr = HttpWebRequest.Create(fileUrl) as HttpWebRequest;
@@ -216,14 +218,15 @@ namespace UpdCommon
                 fsWriter.Close();
 
                 lock (locker)
-                    //线程完成数
-                    completeThrdCount++;
+                    //线程完成数，最后完成的线程负责合并
+                    allDone = ++completeThrdCount == thrdCount;
             }
             catch (Exception ex)
             {
                 //当出现异常时将全局取消标志置为true
                 Flag.ExceptionFlag = true;
-                completeThrdCount--;
+                lock (locker)
+                    completeThrdCount--;
 
                 //中止其它线程
                 foreach (Thread t in downThreads)
@@ -248,7 +251,7 @@ namespace UpdCommon
             }
 
             //所有线程都完成时
-            if (completeThrdCount == thrdCount)
+            if (allDone)
             {
                 try
                 {
