@@ -70,9 +70,9 @@ namespace UpdCommon
             if (string.IsNullOrWhiteSpace(serverVersion) || string.IsNullOrWhiteSpace(serverFlag))
                 return false;
 
-            // The comparison is an ordinal string comparison of the whole version, not a numeric
-            // one. It is culture-sensitive, and an equal or greater local string never updates.
-            if (localVersion.CompareTo(serverVersion) >= 0)
+            // The versions are compared part by part as numbers (1.0.0.10 is newer than 1.0.0.9),
+            // and an equal or greater local version never updates.
+            if (new Version(localVersion).CompareTo(new Version(serverVersion)) >= 0)
                 return false;
 
             // A leading "*" on either side is a wildcard, and any newer version passes. For

@@ -110,5 +110,11 @@ namespace UpdCommon.Tests
             Assert.True(UpdateCheck.CheckNeedUpdate("1.0.2", "A", "1.0.1", "A1"));
             Assert.False(UpdateCheck.CheckNeedUpdate("1.0.2", "A", "1.0.1", "B"));
         }
+
+        [Fact]
+        public void CheckNeedUpdateComparesVersionPartsAsNumbers()
+        {
+            Assert.True(UpdateCheck.CheckNeedUpdate("1.0.0.10", "*", "1.0.0.9", "A"));
+        }
     }
 }
