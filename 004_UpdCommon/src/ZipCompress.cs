@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Packaging;
-using System.Web;
 
 namespace UpdCommon
 {
@@ -121,7 +120,7 @@ namespace UpdCommon
             // The part URI starts with "/", so the target is built by plain concatenation.
             // folderName should therefore not end with a separator, or the paths would hold a
             // doubled one.
-            string targetFile = targetDirectory + HttpUtility.UrlDecode(packagePart.Uri.ToString()).Replace('/', '\\');
+            string targetFile = targetDirectory + Uri.UnescapeDataString(packagePart.Uri.ToString()).Replace('/', '\\');
             // Entries whose decoded path resolves outside the target folder, for example through
             // "..\", are silently skipped.
             if (!IsInsideDirectory(targetDirectory, targetFile))

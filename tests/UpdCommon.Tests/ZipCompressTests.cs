@@ -35,6 +35,20 @@ namespace UpdCommon.Tests
         }
 
         [Fact]
+        public void NameWithPlusSignComesBackUnchanged()
+        {
+            string src = Path.Combine(root, "src");
+            Directory.CreateDirectory(src);
+            File.WriteAllText(Path.Combine(src, "a+b.txt"), "plus");
+            string zip = Path.Combine(root, "pkg.zip");
+
+            Assert.True(ZipCompress.PackageFolder(src, zip, true));
+            string dst = Path.Combine(root, "dst");
+            Assert.True(ZipCompress.UncompressFile(dst, zip, true));
+            Assert.Equal("plus", File.ReadAllText(Path.Combine(dst, "a+b.txt")));
+        }
+
+        [Fact]
         public void EntryLeavingTheFolderIsSkipped()
         {
             Directory.CreateDirectory(root);
