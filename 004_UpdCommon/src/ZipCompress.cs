@@ -31,23 +31,24 @@ namespace UpdCommon
             if (!overrideExisting && File.Exists(compressedFileName))
                 return returnValue;
 
-            // With overwrite on, the old archive is deleted before the try, so an exception here
-            // escapes the method rather than returning false.
-            if (overrideExisting)
-            {
-                File.Delete(compressedFileName);
-            }
-
             try
             {
+                // With overwrite on, the old archive is deleted first; an exception here returns
+                // false like the other failures.
+                if (overrideExisting)
+                {
+                    File.Delete(compressedFileName);
+                }
+
                 using (Package zip = Package.Open(compressedFileName, FileMode.Create))
                 {
                     IEnumerable<string> files = Directory.EnumerateFiles(folderName, "*", SearchOption.AllDirectories);
                     foreach (string file in files)
                     {
                         // For the root C:\a and the file C:\a\b\c.txt this gives "\b/c.txt".
-                        // CreatePartUri then normalises it to "/b/c.txt".
-                        string partUriPath = Path.GetDirectoryName(file).Replace(folderName, string.Empty) + @"/" + Path.GetFileName(file);
+                        // CreatePartUri then normalises it to "/b/c.txt". "%" and "#" are escaped, so a
+                        // name holding them stays whole and UncompressFile gives it back unchanged.
+                        string partUriPath = (Path.GetDirectoryName(file).Replace(folderName, string.Empty) + @"/" + Path.GetFileName(file)).Replace("%", "%25").Replace("#", "%23");
                         Uri uriPartPath = PackUriHelper.CreatePartUri(new Uri(partUriPath, UriKind.Relative));
                         // An empty content type is passed. Package.Open with FileMode.Create still
                         // writes its own [Content_Types].xml entry.
