@@ -28,6 +28,11 @@ namespace SealCreatePassword.Tests
             Assert.False(config.EnableSSL);
             Assert.StartsWith("http://127.0.0.1:", config.ServiceAddress);
             Assert.StartsWith("http://127.0.0.1:", config.SealAddress);
+            // A comment under the root is no setting.
+            string commented = Path.GetTempFileName();
+            File.WriteAllText(commented, "<ClientConfig><!-- 账号登录 --><IsPassWordLogin>true</IsPassWordLogin></ClientConfig>");
+            Assert.True(ClientConfig.ReadFile(commented).IsPassWordLogin);
+            File.Delete(commented);
 
             // App.xaml's StartupUri="Login.xaml" and Login's "new MainWindow()" load these compiled pages.
             List<string> pages = new List<string>();

@@ -18,7 +18,7 @@ namespace SealCreatePassword.Server
                 XmlNodeList nodeList = xn2.ChildNodes;
                 foreach (var item in nodeList)
                 {
-                    XmlElement element1 = (XmlElement)item;
+                    XmlNode element1 = (XmlNode)item;
                     if (element1.Name.Equals("ServiceAddress"))
                     {
                         clientConfig.ServiceAddress = element1.InnerText;
