@@ -83,6 +83,29 @@ namespace SealCreatePassword.Tests
             }
         }
 
+        private class CountText
+        {
+            public string Count { get; set; }
+        }
+
+        private class CountNumber
+        {
+            public int Count { get; set; }
+            public int Total { get; set; }
+        }
+
+        [Fact]
+        public void MappingModelConvertsDifferentlyTypedProperties()
+        {
+            CountNumber byName = new CountNumber();
+            Reflector.MappingModel(new CountText { Count = "5" }, byName);
+            Assert.Equal(5, byName.Count);
+
+            CountNumber byRule = new CountNumber();
+            Reflector.MappingModel(new CountText { Count = "7" }, byRule, new Dictionary<string, string> { { "Total", "Count" } });
+            Assert.Equal(7, byRule.Total);
+        }
+
         [Fact]
         public void ChangeAccountPassWordKeepsTheOldPassword()
         {

@@ -165,7 +165,7 @@ namespace SealCreatePassword.Server
                     if ((sp.Name == tp.Name && tp.CanWrite && sp.CanRead) && tp.PropertyType.FullName.StartsWith("System."))
                     {
                         object value = sp.GetValue(source, null);
-                        if (sp.PropertyType.IsAssignableFrom(tp.PropertyType))
+                        if (tp.PropertyType.IsAssignableFrom(sp.PropertyType))
                         {
                             tp.SetValue(target, value, null);
                         }
@@ -178,8 +178,7 @@ namespace SealCreatePassword.Server
                             }
                             try
                             {
-                                Convert.ChangeType(value, valueType);
-                                tp.SetValue(target, value, null);
+                                tp.SetValue(target, Convert.ChangeType(value, valueType), null);
                             }
                             catch (Exception ex)
                             {
@@ -248,7 +247,7 @@ namespace SealCreatePassword.Server
                 {
                     if (!tp.PropertyType.FullName.StartsWith("System.")) { continue; }
                     object value = sp.GetValue(source, null);
-                    if (sp.Name == tp.Name)
+                    if (sp.Name == tp.Name && tp.CanWrite && tp.PropertyType.IsAssignableFrom(sp.PropertyType))
                     {
                         tp.SetValue(target, value, null);
                     }
@@ -261,12 +260,10 @@ namespace SealCreatePassword.Server
                         }
                         try
                         {
-                            Convert.ChangeType(value, valueType);
-                            tp.SetValue(target, value, null);
+                            tp.SetValue(target, Convert.ChangeType(value, valueType), null);
                         }
                         catch
                         { }
-                        tp.SetValue(target, value, null);
                     }
                 }
             }
