@@ -18,13 +18,13 @@ namespace SealCreatePassword.Tests
         private const string ServerKeyPassword = "<SOFTDOG_PASSWORD>";
         private const string CorpName = "某某科技有限公司";
 
-        private static void IssueKey(string keyPassword)
+        private static void IssueKey(string keyPassword, string corpName = CorpName)
         {
             // The key keeps the first 8 bytes of a password.
             TestKey.Prepare(keyPassword.Length > 8 ? keyPassword.Substring(0, 8) : keyPassword);
             Seal.SoftDog.BLL.SoftDog manager = new Seal.SoftDog.BLL.SoftDog();
             Assert.True(manager.Init(keyPassword));
-            Assert.True(manager.Write("130500000001", CorpName, "12345678"));
+            Assert.True(manager.Write("130500000001", corpName, "12345678"));
             Assert.True(manager.Password("12345678", "654321"));
         }
 
@@ -63,6 +63,15 @@ namespace SealCreatePassword.Tests
             Assert.Equal("12345678", data.FixedPassword);
             Assert.Equal("130500000001", data.CorpId);
             Assert.Equal(CorpName, data.CorpName);
+        }
+
+        [Fact]
+        public void ChangePasswordFailsWhenTheKeyKeepsTheOldOne()
+        {
+            // A name of 51 characters fits the key; a new password of 9 characters does not.
+            IssueKey(ServerKeyPassword, new string('某', 51));
+            Assert.False(new SoftDog().ChangePassword("654321", "135792468"));
+            Assert.Equal("654321", Read(ServerKeyPassword).VariablePassword);
         }
 
         [Fact]

@@ -101,9 +101,7 @@ namespace SealCreatePassword.Server
                     //修改密码狗信息
                     model.VariablePassword = NewPassword;
 
-                    WriteContent(model);
-
-                    return true;
+                    return WriteContent(model);
                 }
                 else return false;
             }
@@ -378,8 +376,6 @@ namespace SealCreatePassword.Server
         private  bool WriteContent(string corpId, string corpName, string fixedPassword, string varialblePassword)
         {
 
-            DSoftDog softDog = new DSoftDog();
-            softDog.Init(this.PWD);
             if (string.IsNullOrEmpty(corpId))  //企业ID不能为空
             {
                 return false;
@@ -419,13 +415,15 @@ namespace SealCreatePassword.Server
             if (comName.Length > 100) //加密字节组较大则返回失败
                 return false;
 
-            //写入字节流
-            softDog.SoftDogWrite(0, comID, 3);
-            softDog.SoftDogWrite(4, comName, 16);
-            softDog.SoftDogWrite(17, fixPWD, 18);
-            softDog.SoftDogWrite(19, varialblePWD, 20);
+            DSoftDog softDog = new DSoftDog();
+            softDog.Init(this.PWD);
+            //写入字节流，任一写入失败则返回失败
+            bool written = softDog.SoftDogWrite(0, comID, 3)
+                && softDog.SoftDogWrite(4, comName, 16)
+                && softDog.SoftDogWrite(17, fixPWD, 18)
+                && softDog.SoftDogWrite(19, varialblePWD, 20);
             softDog.SoftDogClose();
-            return true;
+            return written;
         }
         #endregion
 
