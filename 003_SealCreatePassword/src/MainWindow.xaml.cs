@@ -156,7 +156,10 @@ namespace SealCreatePassword
                                 {
                                     ServerSealInfo.serverSealInfo.DelectAllSealInfo(Login.connectionString);
                                 }
-                                ServerSealInfo.serverSealInfo.AddAcountInfo(Login.connectionString, () => new { Id = Login.orgin.OrganizationId, Name = Login.orgin.OrganizationName, USCC = Login.orgin.OrganizationUSCC, Password = Login.orgin.OrganizationPassword });
+                                if (Login.clientConfig.IsPassWordLogin)
+                                {
+                                    ServerSealInfo.serverSealInfo.AddAcountInfo(Login.connectionString, () => new { Id = Login.orgin.OrganizationId, Name = Login.orgin.OrganizationName, USCC = Login.orgin.OrganizationUSCC, Password = Login.orgin.OrganizationPassword });
+                                }
                                 bool result = ServerSealInfo.serverSealInfo.AddListSealInfo(Login.connectionString, listSealInfo);
                                 if (result == true)
                                 {

@@ -113,12 +113,12 @@ namespace SealCreatePassword.UI
         {
             try
             {
-                // These keys are the filter names the search reads; an empty text box is passed as
-                // an empty string.
+                // These keys are the filter names the search reads; an empty text box, or no seal
+                // type selected, is passed as an empty string.
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 dic.Add("SealContent", this.tbSealContent.Text);
                 dic.Add("SealId", this.tbSealId.Text);
-                dic.Add("SealTypeName", this.cbSealType.SelectedValue.ToString());
+                dic.Add("SealTypeName", Convert.ToString(this.cbSealType.SelectedValue));
                 // Nullable DateTime.ToString gives culture-formatted text, or an empty string when
                 // no date is picked.
                 dic.Add("StartTime", this.dpBeginTime.SelectedDate.ToString());
