@@ -146,12 +146,13 @@ namespace SealCreatePassword
                     }
                     else if (organizationAccountList.Exists(x => (x.Name == txtUserName.Text.Trim() || x.USCC == txtUserName.Text.Trim()) && x.Password == pswPassword.Password.Trim()))
                     {
+                        ModelSealAccount account = organizationAccountList.Find(x => (x.Name == txtUserName.Text.Trim() || x.USCC == txtUserName.Text.Trim()) && x.Password == pswPassword.Password.Trim());
                         orgin = new ExpandoObject();
-                        orgin.OrganizationName = organizationAccountList[0].Name;
-                        orgin.OrganizationUSCC = organizationAccountList[0].USCC;
-                        orgin.OrganizationId = organizationAccountList[0].Id;
-                        orgin.OrganizationPassword = organizationAccountList[0].Password;
-                        orgin.OldPassword = organizationAccountList[0].OldPassword;
+                        orgin.OrganizationName = account.Name;
+                        orgin.OrganizationUSCC = account.USCC;
+                        orgin.OrganizationId = account.Id;
+                        orgin.OrganizationPassword = account.Password;
+                        orgin.OldPassword = account.OldPassword;
                     }
                     else
                     {

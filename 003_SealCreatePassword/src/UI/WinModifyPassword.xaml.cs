@@ -45,10 +45,20 @@ namespace SealCreatePassword.UI
             {
                 if (this.pswNewPassword.Password.Equals(this.pswPassword.Password))
                 {
-                    Login.softdogData.VariablePassword = this.pswPassword.Password;
                     SealCreatePassword.Server.SoftDog softDog = new SealCreatePassword.Server.SoftDog();
-                    if (softDog.ChangePassword(this.tbOldPassword.Text, this.pswNewPassword.Password))
+                    string error = "密码修改失败！";
+                    bool changed = false;
+                    try
                     {
+                        changed = softDog.ChangePassword(this.tbOldPassword.Text, this.pswNewPassword.Password);
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex.Message;
+                    }
+                    if (changed)
+                    {
+                        Login.softdogData.VariablePassword = this.pswPassword.Password;
                         MessageBoxX winMessageBox = new MessageBoxX();
                         MessageBoxX.Message = "密码修改成功！";
                         MessageBoxX.IsCancel = false;
@@ -57,6 +67,10 @@ namespace SealCreatePassword.UI
                     }
                     else
                     {
+                        MessageBoxX winMessageBox = new MessageBoxX();
+                        MessageBoxX.Message = error;
+                        MessageBoxX.IsCancel = false;
+                        winMessageBox.ShowDialog();
                         return;
                     }
                 }

@@ -40,11 +40,20 @@ namespace SealCreatePassword.UI
             else if (!Login.clientConfig.IsPassWordLogin && tbPassword.Text.Equals(Login.softdogData.FixedPassword))
             {
                 //加密锁登录
-                Login.softdogData.VariablePassword = tbNewPassword.Password;
                 Server.SoftDog soft = new Server.SoftDog();
-                bool flag = soft.ClearPassword(tbNewPassword.Password);
+                string error = "重置密码失败！";
+                bool flag = false;
+                try
+                {
+                    flag = soft.ClearPassword(tbNewPassword.Password);
+                }
+                catch (Exception ex)
+                {
+                    error = ex.Message;
+                }
                 if (flag == true)
                 {
+                    Login.softdogData.VariablePassword = tbNewPassword.Password;
                     MessageBoxX msg = new MessageBoxX();
                     MessageBoxX.Message = "重置密码成功！";
                     MessageBoxX.IsCancel = false;
@@ -53,6 +62,10 @@ namespace SealCreatePassword.UI
                 }
                 else
                 {
+                    MessageBoxX msg = new MessageBoxX();
+                    MessageBoxX.Message = error;
+                    MessageBoxX.IsCancel = false;
+                    msg.ShowDialog();
                     return;
                 }
             }
