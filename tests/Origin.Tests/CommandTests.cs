@@ -152,7 +152,8 @@ namespace Origin.Tests
                         foreach (Thread thread in scheduler.Threads)
                         {
                             thread.Abort();
-                            thread.Join();
+                            while (!thread.Join(1000))
+                                thread.Abort();   // Mono 可能丢失等待中线程的中止请求：未结束则再次中止
                         }
                 }
             }
