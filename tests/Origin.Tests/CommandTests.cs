@@ -152,8 +152,8 @@ namespace Origin.Tests
                         foreach (Thread thread in scheduler.Threads)
                         {
                             thread.Abort();
-                            while (!thread.Join(1000))
-                                thread.Abort();   // Mono 可能丢失等待中线程的中止请求：未结束则再次中止
+                            while (!thread.Join(1000))   // Mono 偶尔错过等待中线程的中止请求：中断其等待，让中止发生
+                                thread.Interrupt();
                         }
                 }
             }
