@@ -91,10 +91,7 @@ namespace Origin.Cryptography
             {
                 byte[] bytes = executer.ComputeHash(this.Encoding.GetBytes(password));
                 byte[] result = new byte[8];
-                for (int index = 0; index < 1; index++)
-                {
-                    Buffer.BlockCopy(bytes, 0, result, index * 8, 8);
-                }
+                Buffer.BlockCopy(bytes, 0, result, 0, 8);
                 return result;
             }
         }

@@ -87,12 +87,7 @@ namespace Origin.Data
             {
                 throw new ArgumentNullException("command");
             }
-            object value = this.ExecuteScalar(command, model);
-            if (value == null || value == DBNull.Value)
-            {
-                return default(T);
-            }
-            return value is T ? (T)value : (T)System.Convert.ChangeType(value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
+            return base.ExecuteScalar<T>(command, null == model ? null : GetParameters(model));
         }
         /// <summary>
         /// 返回结果集中的第一行并转换成指定的类型。

@@ -63,12 +63,7 @@ namespace Origin.Data
             {
                 throw new ArgumentNullException("command");
             }
-            object value = this.ExecuteScalar(command, model);
-            if (value == null || value == DBNull.Value)
-            {
-                return default(T);
-            }
-            return value is T ? (T)value : (T)System.Convert.ChangeType(value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
+            return base.ExecuteScalar<T>(command, model == null ? null : GetParameters(model));
         }
 
         public override T ExecuteDataRow<T>(string command)
