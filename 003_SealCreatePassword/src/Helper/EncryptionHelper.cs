@@ -67,7 +67,7 @@ namespace SealCreatePassword.Helper
         /// <returns></returns>
         public static string EncryptoMD5()
         {
-            using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(DateTime.Now.ToString("YYYYMMdd") + md5 + DateTime.Now.ToString("YYYYMMdd"))))
+            using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(DateTime.Now.ToString("yyyyMMdd") + md5 + DateTime.Now.ToString("yyyyMMdd"))))
             {
                 using (HashAlgorithm myAlgorithm = (HashAlgorithm)Activator.CreateInstance(typeof(MD5CryptoServiceProvider)))
                 {
