@@ -13,11 +13,10 @@ namespace Seal.SoftDog.Dal
         public string CretateTable(List<DisposableLHistoryModel> HistoryList, ref string filePath)
         {
             string resultStr = "OK";
+            Microsoft.Office.Interop.Excel.Application application = null;
+            Workbook workbook = null;
             try
             {
-                Microsoft.Office.Interop.Excel.Application application;
-
-                Workbook workbook;
                 Worksheet workSheet;
                 object Nothing = System.Reflection.Missing.Value;
 
@@ -65,6 +64,11 @@ namespace Seal.SoftDog.Dal
             catch (Exception ExceptionContent)
             {
                 resultStr = ExceptionContent.Message;
+                // 出错时不保存地关闭工作簿并退出excel程序
+                if (workbook != null)
+                    workbook.Close(false, Missing.Value, Missing.Value);
+                if (application != null)
+                    application.Quit();
             }
             return resultStr;
         }
@@ -74,10 +78,10 @@ namespace Seal.SoftDog.Dal
         public string SignetUsedTable(List<ModelSignet_Use> listSignetUsed, ref string filePath, string cropName)
         {
             string resultStr = "OK";
+            Microsoft.Office.Interop.Excel.Application application = null;
+            Microsoft.Office.Interop.Excel.Workbook workbook = null;
             try
             {
-                Microsoft.Office.Interop.Excel.Application application;
-                Microsoft.Office.Interop.Excel.Workbook workbook;
                 Microsoft.Office.Interop.Excel.Worksheet workSheet;
                 object Nothing = System.Reflection.Missing.Value;
                 // 获取模板
@@ -133,6 +137,11 @@ namespace Seal.SoftDog.Dal
             catch (Exception ExceptionContent)
             {
                 resultStr = ExceptionContent.Message;
+                // 出错时不保存地关闭工作簿并退出excel程序
+                if (workbook != null)
+                    workbook.Close(false, Missing.Value, Missing.Value);
+                if (application != null)
+                    application.Quit();
             }
             return resultStr;
         }

@@ -15,14 +15,16 @@ namespace SealCreatePassword.Data
         public string CretateTable(List<ModelSealDisposableHistory> HistoryList,ref string filePath)
         {
             string strResult = "OK";
+            Microsoft.Office.Interop.Excel.Application application = null;
+            Microsoft.Office.Interop.Excel.Workbook workbook = null;
             try
             {
                 object value = System.Reflection.Missing.Value;
                 string str13 = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Temlete\History.db");
                 string reportPath = AppDomain.CurrentDomain.BaseDirectory + @"ReportTable\" + DateTime.Now.ToString("yyMMddHHmmss") + ".xls";
                 System.IO.File.Copy(str13, reportPath, true); 
-                Microsoft.Office.Interop.Excel.Application application = new Microsoft.Office.Interop.Excel.Application();
-                Microsoft.Office.Interop.Excel.Workbook workbook = application.Workbooks.Open(reportPath, value, value, value, value, value, value, value, value, value, value, value, value, value, Type.Missing);
+                application = new Microsoft.Office.Interop.Excel.Application();
+                workbook = application.Workbooks.Open(reportPath, value, value, value, value, value, value, value, value, value, value, value, value, value, Type.Missing);
 
                 Microsoft.Office.Interop.Excel.Worksheet worksheet = (Microsoft.Office.Interop.Excel.Worksheet)workbook.Sheets[1];
 
@@ -62,6 +64,11 @@ namespace SealCreatePassword.Data
             catch (Exception exception)
             {
                 strResult = exception.Message;
+                // 出错时不保存地关闭工作簿并退出excel程序
+                if (workbook != null)
+                    workbook.Close(false, Missing.Value, Missing.Value);
+                if (application != null)
+                    application.Quit();
 
             }
             return strResult;
