@@ -15,7 +15,7 @@ namespace UpdCommon
         /// <returns>返回是否需要更新</returns>
         public static bool CheckUpdateFormServer(string updateFlag = "")
         {
-            IxlaVel updServer = null;
+            UpdCheckService.UpdCheckService updServer = null;
             try
             {
                 // Turning updates off in the local config short-circuits before any network call
@@ -31,7 +31,7 @@ namespace UpdCommon
                     config.UpdateFlag = updateFlag;
                     config.WriteConfig();
                 }
-                updServer = new IxlaVel();
+                updServer = new UpdCheckService.UpdCheckService();
                 var header = new MySoapHeader();
                 header.CodeText = "YOUR_SOAP_CODE_TEXT";
                 updServer.MySoapHeaderValue = header;

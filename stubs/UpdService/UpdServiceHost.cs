@@ -1,4 +1,4 @@
-// 代替：升级检测 WebService（UpdCommon.UpdCheckService.IxlaVel 所调用的服务端，命名空间 http://tempuri.org/）。
+// 代替：升级检测 WebService（UpdCommon.UpdCheckService.UpdCheckService 所调用的服务端，命名空间 http://tempuri.org/）。
 // 只实现客户端调用的 SOAP 1.1 方法 GetSoftVersion(updateName, ref flag)：
 // 每次请求读取 UpdCommon.ServerConfig 文件，返回其中的 ServerVersion，并把 flag 置为其中的 UpdateFlag。
 using System;

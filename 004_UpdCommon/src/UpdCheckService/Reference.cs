@@ -11,8 +11,8 @@ namespace UpdCommon.UpdCheckService {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Web.Services.WebServiceBindingAttribute(Name="IxlaVelSoap", Namespace="http://tempuri.org/")]
-    public partial class IxlaVel : System.Web.Services.Protocols.SoapHttpClientProtocol {
+    [System.Web.Services.WebServiceBindingAttribute(Name="UpdCheckServiceSoap", Namespace="http://tempuri.org/")]
+    public partial class UpdCheckService : System.Web.Services.Protocols.SoapHttpClientProtocol {
         
         private MySoapHeader mySoapHeaderValueField;
         
