@@ -117,12 +117,12 @@ namespace UpdCommon
         {
             //创建WEB访问对象
             HttpWebRequest hwr = HttpWebRequest.Create(fileUrl) as HttpWebRequest;
-            HttpWebResponse hwr2 = hwr.GetResponse() as HttpWebResponse;
+            HttpWebResponse hwrs = hwr.GetResponse() as HttpWebResponse;
             //获取要下载文件的长度
-            fileSize = hwr2.ContentLength;
+            fileSize = hwrs.ContentLength;
             //获取要下载的文件名称
-            fileName = Path.GetFileName(hwr2.ResponseUri.ToString());
-            hwr2.Close(); hwr.Abort();
+            fileName = Path.GetFileName(hwrs.ResponseUri.ToString());
+            hwrs.Close(); hwr.Abort();
 
             //根据给出的线程数量，给每条线程的开始及结束位置赋值
             int everyPartSize = (int)(fileSize / thrdCount);//平均每条线程下载的文件长度
