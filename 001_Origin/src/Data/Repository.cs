@@ -8,7 +8,7 @@ namespace Origin.Data
         /// <summary>
         /// IDbContextFacotry
         /// </summary>
-        private static IDbContextFacotry context;
+        private static IDbContextFacotry contextFactory;
 
         /// <summary>
         /// IDbContextFacotry
@@ -18,17 +18,17 @@ namespace Origin.Data
         {
             get
             {
-                if (context == null)
+                if (contextFactory == null)
                 {
-                    context = new DbContextFacotry();
+                    contextFactory = new DbContextFacotry();
                 }
-                return context;
+                return contextFactory;
             }
         }
         /// <summary>
         /// IRepositoryFactory
         /// </summary>
-        private static IRepositoryFactory repository;
+        private static IRepositoryFactory repositoryFactory;
         /// <summary>
         /// IRepositoryFactory
         /// 获取或设置IRepository工厂
@@ -37,11 +37,11 @@ namespace Origin.Data
         {
             get
             {
-                if (repository == null)
+                if (repositoryFactory == null)
                 {
-                    repository = new RepositoryFactory();
+                    repositoryFactory = new RepositoryFactory();
                 }
-                return repository;
+                return repositoryFactory;
             }
         }
 
@@ -51,7 +51,7 @@ namespace Origin.Data
         /// <param name="factory"></param>
         public static void SetContext(IDbContextFacotry factory)
         {
-            context = factory;
+            contextFactory = factory;
         }
         /// <summary>
         /// 设置IRepositoryFactory
@@ -59,7 +59,7 @@ namespace Origin.Data
         /// <param name="factory"></param>
         public static void SetRepository(IRepositoryFactory factory)
         {
-            repository = factory;
+            repositoryFactory = factory;
         }
 
         /// <summary>
