@@ -388,8 +388,8 @@ namespace Origin.Data
             }
 
             IDbColumn[] columns = template.GetColumns().Where(key => !key.Primary).ToArray();
-            List<DbParameter> p1 = new List<DbParameter>();
-            List<DbParameter> p2 = new List<DbParameter>();
+            List<DbParameter> keyParameters = new List<DbParameter>();
+            List<DbParameter> columnParameters = new List<DbParameter>();
             StringBuilder keyValue = new StringBuilder("\r\n Where 1=1 ");
             StringBuilder values = new StringBuilder();
 
@@ -401,7 +401,7 @@ namespace Origin.Data
                 }
                 object value = GetValue(members[key.Member.Name], model);
                 keyValue.AppendFormat("\r\n And [{1}] = {0}{1}", ParameterPrefix, key.Name);
-                p1.Add(CreateParameter(key.Name, Convert(key.Type), key.Length, value));
+                keyParameters.Add(CreateParameter(key.Name, Convert(key.Type), key.Length, value));
             }
             foreach (IDbColumn column in columns)
             {
@@ -410,7 +410,7 @@ namespace Origin.Data
                     object value = GetValue(members[column.Member.Name], model);
                     if (null == value) value = DBNull.Value;
                     values.AppendFormat("\r\n [{0}] = {1}{0},", column.Name, ParameterPrefix);
-                    p2.Add(CreateParameter(column.Name, Convert(column.Type), column.Length, value));
+                    columnParameters.Add(CreateParameter(column.Name, Convert(column.Type), column.Length, value));
                 }
             } string command = string.Format(" Update [{0}]\r\n Set {1} {2} ",
               tableName,
@@ -418,8 +418,8 @@ namespace Origin.Data
               keyValue.ToString());
 
             List<DbParameter> parameters = new List<DbParameter>();
-            parameters.AddRange(p1);
-            parameters.AddRange(p2);
+            parameters.AddRange(keyParameters);
+            parameters.AddRange(columnParameters);
             return base.ExecuteNonQuery(command, parameters.ToArray());
         }
         /// <summary>
