@@ -471,8 +471,8 @@ namespace Origin.Data
             var members = GetMembers(queryModel.GetType());
             foreach (var member in members.Values)
             {
-                var column = (ColumnAttribute)member.GetCustomAttributes(false).FirstOrDefault(key => key.GetType().IsAssignableFrom(typeof(ColumnAttribute)));
-                string columnName = column == null ? member.Name : column.ColumnName;
+                var columnAttribute = (ColumnAttribute)member.GetCustomAttributes(false).FirstOrDefault(key => key.GetType().IsAssignableFrom(typeof(ColumnAttribute)));
+                string columnName = columnAttribute == null ? member.Name : columnAttribute.ColumnName;
                 var col = template.GetColumn(columnName);
                 if (col == null)
                 {
@@ -486,12 +486,12 @@ namespace Origin.Data
                         continue;
                     }
                 }
-                var query = (QueryAttribute)member.GetCustomAttributes(false).Where(key => key.GetType().IsAssignableFrom(typeof(QueryAttribute))).FirstOrDefault();
-                if (query == null)
+                var queryAttribute = (QueryAttribute)member.GetCustomAttributes(false).Where(key => key.GetType().IsAssignableFrom(typeof(QueryAttribute))).FirstOrDefault();
+                if (queryAttribute == null)
                 {
                     continue;
                 }
-                switch (query.Type)
+                switch (queryAttribute.Type)
                 {
                     //值相等
                     case QueryType.Equal:
