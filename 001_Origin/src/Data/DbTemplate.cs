@@ -91,9 +91,7 @@ namespace Origin.Data
 		/// </summary>
 		public virtual IDbColumn[] GetColumns()
 		{
-			var columns = (from m in Columns.Values select m).ToArray();
-
-			return columns;
+			return (from m in Columns.Values select m).ToArray();
 		}
 
 		/// <summary>

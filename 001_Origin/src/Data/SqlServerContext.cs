@@ -326,7 +326,7 @@ namespace Origin.Data
         /// <param name="tableName">数据表名。如果为空，则通过反射获取。</param>
         public override void Insert<T>(T model, string tableName = null)
         {
-            if (null == (object)model)
+            if (null == model)
             {
                 throw new ArgumentNullException("model");
             }
