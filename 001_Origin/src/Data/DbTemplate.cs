@@ -36,9 +36,9 @@ namespace Origin.Data
 			this.Columns = new Dictionary<string, DbColumn>(StringComparer.OrdinalIgnoreCase);
 			this.Synchro = new ReaderWriterLockSafe();
 
-			var pros = type.GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
+			var properties = type.GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
 
-			foreach(var item in pros)
+			foreach(var item in properties)
 			{
 				if (item.GetCustomAttributes(false).Any(key => typeof(IgnoreColumnAttribute).IsAssignableFrom(key.GetType())))
 				{

@@ -616,10 +616,10 @@ namespace Origin.Data
                 throw new ArgumentNullException("type");
             }
             Dictionary<string, MemberInfo> members = new Dictionary<string, MemberInfo>(StringComparer.OrdinalIgnoreCase);
-            PropertyInfo[] infos = type.GetProperties(BindingFlags.Public | BindingFlags.Instance);
+            PropertyInfo[] propertyinfos = type.GetProperties(BindingFlags.Public | BindingFlags.Instance);
             FieldInfo[] fieldinfos = type.GetFields(BindingFlags.Public | BindingFlags.Instance);
             var memberinfos = new List<MemberInfo>();
-            memberinfos.AddRange(infos);
+            memberinfos.AddRange(propertyinfos);
             memberinfos.AddRange(fieldinfos);
             foreach (var item in memberinfos)
             {
