@@ -49,7 +49,7 @@ namespace SealCreatePassword
                     }
                     Environment.Exit(0);
                 }
-                bool verify = UpdCommon.UpdateCheck.CheckUpdateFormServer((Login.softdogData.CorpId ?? "").ToString());
+                bool verify = UpdCommon.UpdateCheck.CheckUpdateFormServer(Login.softdogData.CorpId ?? "");
                 System.Diagnostics.ProcessStartInfo proc = new System.Diagnostics.ProcessStartInfo();
                 proc.FileName = strUpdPath;
                 if (verify)
@@ -84,10 +84,10 @@ namespace SealCreatePassword
         {
             if (File.Exists(xmlPath))
             {
-                UpdCommon.UpdConfig objeq = SealCreatePassword.Server.Utils.ReadXmlFile(xmlPath, typeof(UpdCommon.UpdConfig)) as UpdCommon.UpdConfig;
-                if (objeq != null )
+                UpdCommon.UpdConfig config = SealCreatePassword.Server.Utils.ReadXmlFile(xmlPath, typeof(UpdCommon.UpdConfig)) as UpdCommon.UpdConfig;
+                if (config != null )
                 {
-                    return objeq.Server;
+                    return config.Server;
                 }
             }
             return string.Empty;
