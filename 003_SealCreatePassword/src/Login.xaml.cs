@@ -23,7 +23,7 @@ namespace SealCreatePassword
         public static ModelSoftDogModel softdogData;
         public static string connectionString;
         public static ModelClientConfig clientConfig;
-        public static dynamic orgin;
+        public static dynamic organization;
         public Login()
         {
             InitializeComponent();
@@ -141,18 +141,18 @@ namespace SealCreatePassword
                             pswPassword.Password = "";
                             return;
                         }
-                        orgin = System.SerializeHelper.JsonDesrialize<ExpandoObject>(System.SerializeHelper.JsonSerialize(res.Organization));
-                        orgin.OldPassword = orgin.OrganizationPassword;
+                        organization = System.SerializeHelper.JsonDesrialize<ExpandoObject>(System.SerializeHelper.JsonSerialize(res.Organization));
+                        organization.OldPassword = organization.OrganizationPassword;
                     }
                     else if (organizationAccountList.Exists(x => (x.Name == txtUserName.Text.Trim() || x.USCC == txtUserName.Text.Trim()) && x.Password == pswPassword.Password.Trim()))
                     {
                         ModelSealAccount account = organizationAccountList.Find(x => (x.Name == txtUserName.Text.Trim() || x.USCC == txtUserName.Text.Trim()) && x.Password == pswPassword.Password.Trim());
-                        orgin = new ExpandoObject();
-                        orgin.OrganizationName = account.Name;
-                        orgin.OrganizationUSCC = account.USCC;
-                        orgin.OrganizationId = account.Id;
-                        orgin.OrganizationPassword = account.Password;
-                        orgin.OldPassword = account.OldPassword;
+                        organization = new ExpandoObject();
+                        organization.OrganizationName = account.Name;
+                        organization.OrganizationUSCC = account.USCC;
+                        organization.OrganizationId = account.Id;
+                        organization.OrganizationPassword = account.Password;
+                        organization.OldPassword = account.OldPassword;
                     }
                     else
                     {

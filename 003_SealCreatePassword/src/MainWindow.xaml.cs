@@ -37,7 +37,7 @@ namespace SealCreatePassword
             else
             {
                 tbTip.Text = "";
-                tbUnitName.Text = Login.orgin.OrganizationName;
+                tbUnitName.Text = Login.organization.OrganizationName;
                 tbSystemName.Text = Login.clientConfig.SystemName;
             }
             TimerBind();
@@ -128,7 +128,7 @@ namespace SealCreatePassword
                     }
                     else
                     {
-                        organizationCode = Login.orgin.OrganizationId;
+                        organizationCode = Login.organization.OrganizationId;
                     }
                     string url = Login.clientConfig.ServiceAddress + "/ApiGetOrganization";
                     ApiResult entity = SerializeHelper.JsonDesrialize<ApiResult>(HttpHelper.Get(url, new { organizationCode }, 300, null, null));
@@ -158,7 +158,7 @@ namespace SealCreatePassword
                                 }
                                 if (Login.clientConfig.IsPassWordLogin)
                                 {
-                                    ServerSealInfo.serverSealInfo.AddAcountInfo(Login.connectionString, () => new { Id = Login.orgin.OrganizationId, Name = Login.orgin.OrganizationName, USCC = Login.orgin.OrganizationUSCC, Password = Login.orgin.OrganizationPassword });
+                                    ServerSealInfo.serverSealInfo.AddAcountInfo(Login.connectionString, () => new { Id = Login.organization.OrganizationId, Name = Login.organization.OrganizationName, USCC = Login.organization.OrganizationUSCC, Password = Login.organization.OrganizationPassword });
                                 }
                                 bool result = ServerSealInfo.serverSealInfo.AddListSealInfo(Login.connectionString, listSealInfo);
                                 if (result == true)

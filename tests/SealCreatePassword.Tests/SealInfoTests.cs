@@ -13,15 +13,15 @@ namespace SealCreatePassword.Tests
 {
     public class SealInfoTests
     {
-        /// <summary>Login.orgin as the account login fills it.</summary>
+        /// <summary>Login.organization as the account login fills it.</summary>
         private static dynamic Organization(string password)
         {
-            dynamic orgin = new ExpandoObject();
-            orgin.OrganizationId = "130500000001";
-            orgin.OrganizationName = "测试机构";
-            orgin.OrganizationUSCC = "91130500MA0000000X";
-            orgin.OrganizationPassword = password;
-            return orgin;
+            dynamic organization = new ExpandoObject();
+            organization.OrganizationId = "130500000001";
+            organization.OrganizationName = "测试机构";
+            organization.OrganizationUSCC = "91130500MA0000000X";
+            organization.OrganizationPassword = password;
+            return organization;
         }
 
         private static ModelSealInfo Seal(string id, string content, string type)
@@ -30,14 +30,14 @@ namespace SealCreatePassword.Tests
         }
 
         /// <summary>MainWindow.rbImportData_Click once the service has answered.</summary>
-        private static bool Import(string connectionString, dynamic orgin, List<ModelSealInfo> listSealInfo)
+        private static bool Import(string connectionString, dynamic organization, List<ModelSealInfo> listSealInfo)
         {
             List<ModelSealInfo> listAddSealInfo = ServerSealInfo.serverSealInfo.GetSealInfo(connectionString);
             if (listAddSealInfo != null)
             {
                 ServerSealInfo.serverSealInfo.DelectAllSealInfo(connectionString);
             }
-            ServerSealInfo.serverSealInfo.AddAcountInfo(connectionString, () => new { Id = orgin.OrganizationId, Name = orgin.OrganizationName, USCC = orgin.OrganizationUSCC, Password = orgin.OrganizationPassword });
+            ServerSealInfo.serverSealInfo.AddAcountInfo(connectionString, () => new { Id = organization.OrganizationId, Name = organization.OrganizationName, USCC = organization.OrganizationUSCC, Password = organization.OrganizationPassword });
             return ServerSealInfo.serverSealInfo.AddListSealInfo(connectionString, listSealInfo);
         }
 

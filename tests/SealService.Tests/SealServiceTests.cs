@@ -66,14 +66,14 @@ namespace SealService.Tests
             var res = Login("某某科技有限公司", "123456");
             Assert.True(res.Success);
             // 与 btnLogin_Click 相同；主窗口、改密与一次性密码窗口把这些成员当作字符串读取
-            dynamic orgin = System.SerializeHelper.JsonDesrialize<ExpandoObject>(System.SerializeHelper.JsonSerialize(res.Organization));
-            orgin.OldPassword = orgin.OrganizationPassword;
-            string organizationCode = orgin.OrganizationId;
-            string unitName = orgin.OrganizationName;
+            dynamic organization = System.SerializeHelper.JsonDesrialize<ExpandoObject>(System.SerializeHelper.JsonSerialize(res.Organization));
+            organization.OldPassword = organization.OrganizationPassword;
+            string organizationCode = organization.OrganizationId;
+            string unitName = organization.OrganizationName;
             Assert.Equal("1001", organizationCode);
             Assert.Equal("某某科技有限公司", unitName);
-            Assert.Equal("91110000MA0000001X", orgin.OrganizationUSCC);
-            Assert.True("123456".Equals(orgin.OldPassword));
+            Assert.Equal("91110000MA0000001X", organization.OrganizationUSCC);
+            Assert.True("123456".Equals(organization.OldPassword));
 
             res = Login("某某科技有限公司", "654321");
             Assert.False(res.Success);
@@ -86,8 +86,8 @@ namespace SealService.Tests
         [Fact]
         public void ImportDataGetsTheOrganizationSeals()
         {
-            dynamic orgin = Login("某某科技有限公司", "123456").Organization;
-            string organizationCode = orgin.OrganizationId;
+            dynamic organization = Login("某某科技有限公司", "123456").Organization;
+            string organizationCode = organization.OrganizationId;
             ApiResult entity = GetOrganization(organizationCode);
             Assert.True(entity.Success);
 
@@ -105,7 +105,7 @@ namespace SealService.Tests
             // 存入本地库：账号取自服务返回的单位对象，之后可离线登录
             using (ProgramDatabase db = new ProgramDatabase())
             {
-                ServerSealInfo.serverSealInfo.AddAcountInfo(db.ConnectionString, () => new { Id = orgin.OrganizationId, Name = orgin.OrganizationName, USCC = orgin.OrganizationUSCC, Password = orgin.OrganizationPassword });
+                ServerSealInfo.serverSealInfo.AddAcountInfo(db.ConnectionString, () => new { Id = organization.OrganizationId, Name = organization.OrganizationName, USCC = organization.OrganizationUSCC, Password = organization.OrganizationPassword });
                 Assert.True(ServerSealInfo.serverSealInfo.AddListSealInfo(db.ConnectionString, listSealInfo));
                 ModelSealAccount account = ServerSealInfo.serverSealInfo.GetSealAccount(db.ConnectionString).Single();
                 Assert.Equal("1001", account.Id);

@@ -83,8 +83,8 @@ namespace SealCreatePassword.UI
                 }
                 else
                 {
-                    department = Login.orgin.OrganizationName;
-                    password = Login.orgin.OldPassword;
+                    department = Login.organization.OrganizationName;
+                    password = Login.organization.OldPassword;
                 }
                 DateTime dueTime;
                 string pass = ServerSealDisposableHistory.serverSealDisposableHistory.CreatePassword(sealInfo, department, this.tbBillId.Text.Trim(), password, out dueTime);

@@ -83,13 +83,13 @@ namespace SealCreatePassword.UI
                     return;
                 }
             }
-            else if ((Login.clientConfig.IsPassWordLogin && this.tbOldPassword.Text.Equals(Login.orgin.OrganizationPassword)))
+            else if ((Login.clientConfig.IsPassWordLogin && this.tbOldPassword.Text.Equals(Login.organization.OrganizationPassword)))
             {
                 if (this.pswNewPassword.Password.Equals(this.pswPassword.Password))
                 {
                     if (SealCreatePassword.Server.ServerSealInfo.serverSealInfo.ChangeAccountPassWord(Login.connectionString, this.pswPassword.Password))
                     {
-                        Login.orgin.OrganizationPassword = this.pswPassword.Password;
+                        Login.organization.OrganizationPassword = this.pswPassword.Password;
                         MessageBoxX winMessageBox = new MessageBoxX();
                         MessageBoxX.Message = "密码修改成功！";
                         MessageBoxX.IsCancel = false;

@@ -69,13 +69,13 @@ namespace SealCreatePassword.UI
                     return;
                 }
             }
-            else if (Login.clientConfig.IsPassWordLogin && tbPassword.Text.Equals(Login.orgin.OrganizationPassword))
+            else if (Login.clientConfig.IsPassWordLogin && tbPassword.Text.Equals(Login.organization.OrganizationPassword))
             {
                 //机构密码登录
                 bool flag = ServerSealInfo.serverSealInfo.ChangeAccountPassWord(Login.connectionString, tbNewPassword.Password);
                 if (flag == true)
                 {
-                    Login.orgin.OrganizationPassword = tbNewPassword.Password;
+                    Login.organization.OrganizationPassword = tbNewPassword.Password;
                     MessageBoxX msg = new MessageBoxX();
                     MessageBoxX.Message = "重置密码成功！";
                     MessageBoxX.IsCancel = false;
