@@ -65,10 +65,10 @@ namespace SealCreatePassword.UI
             {
                 return true;
             }
-            WinPrimitivePassword.flag = false;
+            WinPrimitivePassword.confirmed = false;
             WinPrimitivePassword win = new WinPrimitivePassword();
             win.ShowDialog();
-            return WinPrimitivePassword.flag;
+            return WinPrimitivePassword.confirmed;
         }
 
         private void btnAdd_Click(object sender, RoutedEventArgs e)

@@ -41,10 +41,10 @@ namespace SealCreatePassword.UI
             {
                 return true;
             }
-            WinPrimitivePassword.flag = false;
+            WinPrimitivePassword.confirmed = false;
             WinPrimitivePassword win = new WinPrimitivePassword();
             win.ShowDialog();
-            return WinPrimitivePassword.flag;
+            return WinPrimitivePassword.confirmed;
         }
 
         private void btnCreate_Click(object sender, RoutedEventArgs e)

@@ -8,7 +8,7 @@ namespace SealCreatePassword.UI
 {
     public partial class WinPrimitivePassword : Window
     {
-        public static bool flag = false;
+        public static bool confirmed = false;
         public WinPrimitivePassword()
         {
             InitializeComponent();
@@ -29,7 +29,7 @@ namespace SealCreatePassword.UI
             }
             if ((this.pswPrimitivePassword.Password.Equals(Login.softdogData.FixedPassword) || this.pswPrimitivePassword.Password.Equals(Login.softdogData.VariablePassword)))
             {
-                flag = true;
+                confirmed = true;
                 Close();
             }
             else
@@ -45,7 +45,7 @@ namespace SealCreatePassword.UI
         }
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            flag = false;
+            confirmed = false;
             Close();
         }
         private void Window_Loaded(object sender, RoutedEventArgs e)
