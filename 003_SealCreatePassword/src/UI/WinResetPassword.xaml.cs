@@ -42,16 +42,16 @@ namespace SealCreatePassword.UI
                 //加密锁登录
                 Server.SoftDog soft = new Server.SoftDog();
                 string error = "重置密码失败！";
-                bool flag = false;
+                bool reset = false;
                 try
                 {
-                    flag = soft.ClearPassword(tbNewPassword.Password);
+                    reset = soft.ClearPassword(tbNewPassword.Password);
                 }
                 catch (Exception ex)
                 {
                     error = ex.Message;
                 }
-                if (flag == true)
+                if (reset == true)
                 {
                     Login.softdogData.VariablePassword = tbNewPassword.Password;
                     MessageBoxX msg = new MessageBoxX();
@@ -72,8 +72,8 @@ namespace SealCreatePassword.UI
             else if (Login.clientConfig.IsPassWordLogin && tbPassword.Text.Equals(Login.organization.OrganizationPassword))
             {
                 //机构密码登录
-                bool flag = ServerSealInfo.serverSealInfo.ChangeAccountPassWord(Login.connectionString, tbNewPassword.Password);
-                if (flag == true)
+                bool reset = ServerSealInfo.serverSealInfo.ChangeAccountPassWord(Login.connectionString, tbNewPassword.Password);
+                if (reset == true)
                 {
                     Login.organization.OrganizationPassword = tbNewPassword.Password;
                     MessageBoxX msg = new MessageBoxX();
