@@ -31,8 +31,7 @@ namespace SealCreatePassword.Server
                 //存入本地
                 this.PWD = password;
                 //初始化加密狗
-                bool b = this.softDog.Init(password);
-                return b;
+                return this.softDog.Init(password);
             }
             finally
             {
