@@ -246,21 +246,21 @@ namespace SealCreatePassword.Server
                 if (cluster.Length > 200)
                 {
                     //读取32个BYTE  企业ID
-                    byte[] bPartSerialNumber = new byte[32];
-                    Buffer.BlockCopy(cluster, 0, bPartSerialNumber, 0, 32);
-                    model.CorpId = GetByteToString(bPartSerialNumber, false);
+                    byte[] bCorpId = new byte[32];
+                    Buffer.BlockCopy(cluster, 0, bCorpId, 0, 32);
+                    model.CorpId = GetByteToString(bCorpId, false);
                     //读取104个BYTE 企业名称
-                    byte[] bDeveloperName = new byte[104];
-                    Buffer.BlockCopy(cluster, 32, bDeveloperName, 0, 104);
-                    model.CorpName = GetByteToString(bDeveloperName, false);
+                    byte[] bCorpName = new byte[104];
+                    Buffer.BlockCopy(cluster, 32, bCorpName, 0, 104);
+                    model.CorpName = GetByteToString(bCorpName, false);
                     //读取16个BYTE 固定密码
-                    byte[] bCorporationName = new byte[16];
-                    Buffer.BlockCopy(cluster, 136, bCorporationName, 0, 16);
-                    model.FixedPassword = GetByteToString(bCorporationName, true);
+                    byte[] bFixedPassword = new byte[16];
+                    Buffer.BlockCopy(cluster, 136, bFixedPassword, 0, 16);
+                    model.FixedPassword = GetByteToString(bFixedPassword, true);
                     //读取16个BYTE 变量密码
-                    byte[] bCorporationMC = new byte[16];
-                    Buffer.BlockCopy(cluster, 152, bCorporationMC, 0, 16);
-                    model.VariablePassword = GetByteToString(bCorporationMC, true);
+                    byte[] bVariablePassword = new byte[16];
+                    Buffer.BlockCopy(cluster, 152, bVariablePassword, 0, 16);
+                    model.VariablePassword = GetByteToString(bVariablePassword, true);
 
                 }
                 this.softDog.SoftDogClose();
