@@ -38,17 +38,17 @@ namespace SealCreatePassword.Server
             model.CorpId = pwdKeeper.GetCorporationId(); //采用安全卡读取企业ID
             model.CorpName = this.softdog.GetCorporationName();  //加密狗读取企业名称
 
-            string pwd = this.softdog.GetPassword();  //加密狗读取密码 base64 字符串
-            byte[] b_PWD = Convert.FromBase64String(pwd); //base64字符串转化为可解密字节
-            BytesConfusion.SourceDecrypt(b_PWD);  //解密
-            pwd = Encoding.Unicode.GetString(b_PWD); //可读企业密码（Unicode）
-            model.FixedPassword = pwd;   //存储信息至 model
+            string fixedPassword = this.softdog.GetPassword();  //加密狗读取密码 base64 字符串
+            byte[] bFixedPassword = Convert.FromBase64String(fixedPassword); //base64字符串转化为可解密字节
+            BytesConfusion.SourceDecrypt(bFixedPassword);  //解密
+            fixedPassword = Encoding.Unicode.GetString(bFixedPassword); //可读企业密码（Unicode）
+            model.FixedPassword = fixedPassword;   //存储信息至 model
 
-            string pwd1 = this.softdog.GetSoftPassword(); //加密狗读取密码
-            byte[] b_PWD1 = Convert.FromBase64String(pwd1);
-            BytesConfusion.SourceDecrypt(b_PWD1);
-            pwd1 = Encoding.Unicode.GetString(b_PWD1);
-            model.VariablePassword = pwd1;
+            string variablePassword = this.softdog.GetSoftPassword(); //加密狗读取密码
+            byte[] bVariablePassword = Convert.FromBase64String(variablePassword);
+            BytesConfusion.SourceDecrypt(bVariablePassword);
+            variablePassword = Encoding.Unicode.GetString(bVariablePassword);
+            model.VariablePassword = variablePassword;
 
             return model;
         }
