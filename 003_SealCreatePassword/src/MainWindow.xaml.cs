@@ -50,11 +50,11 @@ namespace SealCreatePassword
                 SoftDog softDog = new SoftDog();
                 bool isUse = softDog.Init("<softdog-password>");
                 ModelSoftDogModel modelSoftDog = new ModelSoftDogModel();
-                SoftdogDataProvider softdogData = new SoftdogDataProvider();
+                SoftdogDataProvider softdogDataProvider = new SoftdogDataProvider();
                 if (isUse == false)
                 {
-                    softdogData.InitDataSource("<softdog-password>");
-                    modelSoftDog = softdogData.GetData();
+                    softdogDataProvider.InitDataSource("<softdog-password>");
+                    modelSoftDog = softdogDataProvider.GetData();
                     if (Login.softdogData.CorpId.Equals(modelSoftDog.CorpId) && Login.softdogData.CorpName.Equals(modelSoftDog.CorpName) && Login.softdogData.FixedPassword.Equals(modelSoftDog.FixedPassword)) { return; }
                     tbTip.Text = "密码管家未连接！";
                     MessageBoxX msg = new MessageBoxX();
