@@ -12,39 +12,39 @@ namespace SealCreatePassword.Server
 
             XmlDocument xmldoc = new XmlDocument();
             xmldoc.Load(path);
-            XmlNode xn2 = xmldoc.SelectSingleNode("ClientConfig");
-            if (xn2 != null)
+            XmlNode root = xmldoc.SelectSingleNode("ClientConfig");
+            if (root != null)
             {
-                XmlNodeList nodeList = xn2.ChildNodes;
+                XmlNodeList nodeList = root.ChildNodes;
                 foreach (var item in nodeList)
                 {
-                    XmlNode element1 = (XmlNode)item;
-                    if (element1.Name.Equals("ServiceAddress"))
+                    XmlNode node = (XmlNode)item;
+                    if (node.Name.Equals("ServiceAddress"))
                     {
-                        clientConfig.ServiceAddress = element1.InnerText;
+                        clientConfig.ServiceAddress = node.InnerText;
                     }
-                    if (element1.Name.Equals("SealAddress"))
+                    if (node.Name.Equals("SealAddress"))
                     {
-                        clientConfig.SealAddress = element1.InnerText;
+                        clientConfig.SealAddress = node.InnerText;
                     }
-                    if (element1.Name == "IsPassWordLogin")
+                    if (node.Name == "IsPassWordLogin")
                     {
-                        clientConfig.IsPassWordLogin = XmlConvert.ToBoolean(element1.InnerText);
+                        clientConfig.IsPassWordLogin = XmlConvert.ToBoolean(node.InnerText);
                     }
-                    if (element1.Name.Equals("EnableSSL"))
+                    if (node.Name.Equals("EnableSSL"))
                     {
-                        if (element1.InnerText.Equals("False"))
+                        if (node.InnerText.Equals("False"))
                         {
                             clientConfig.EnableSSL = false;
                         }
-                        if (element1.InnerText.Equals("True"))
+                        if (node.InnerText.Equals("True"))
                         {
                             clientConfig.EnableSSL = true;
                         }
                     }
-                    if (element1.Name.Equals("SystemName"))
+                    if (node.Name.Equals("SystemName"))
                     {
-                        clientConfig.SystemName = element1.InnerText;
+                        clientConfig.SystemName = node.InnerText;
                     }
                 }
             }
