@@ -19,12 +19,12 @@ namespace SealCreatePassword.Data
             Microsoft.Office.Interop.Excel.Workbook workbook = null;
             try
             {
-                object value = System.Reflection.Missing.Value;
-                string str13 = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Temlete\History.db");
+                object missing = System.Reflection.Missing.Value;
+                string templatePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Temlete\History.db");
                 string reportPath = AppDomain.CurrentDomain.BaseDirectory + @"ReportTable\" + DateTime.Now.ToString("yyMMddHHmmss") + ".xls";
-                System.IO.File.Copy(str13, reportPath, true); 
+                System.IO.File.Copy(templatePath, reportPath, true); 
                 application = new Microsoft.Office.Interop.Excel.Application();
-                workbook = application.Workbooks.Open(reportPath, value, value, value, value, value, value, value, value, value, value, value, value, value, Type.Missing);
+                workbook = application.Workbooks.Open(reportPath, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, Type.Missing);
 
                 Microsoft.Office.Interop.Excel.Worksheet worksheet = (Microsoft.Office.Interop.Excel.Worksheet)workbook.Sheets[1];
 
@@ -55,7 +55,7 @@ namespace SealCreatePassword.Data
                 ((Range)worksheet.Cells[2, 1]).Value2 = string.Format("日期：{0}年{1}月{2}日  {3}", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetDayName(DateTime.Now.DayOfWeek));
                 //保存工作表  
                 workbook.Save();
-                workbook.Close(value, value, value);
+                workbook.Close(missing, missing, missing);
                 application.Workbooks.Close();
                 application.Quit();
                 filePath = reportPath;
