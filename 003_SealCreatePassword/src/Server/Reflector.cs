@@ -209,8 +209,8 @@ namespace SealCreatePassword.Server
                 throw new ArgumentException("参数为用户类的数组或集合", "source");
             }
             List<T> list = new List<T>();
-            IList aources = (IList)source;
-            foreach (object temp in aources)
+            IList sources = (IList)source;
+            foreach (object temp in sources)
             {
                 if (temp == null) { continue; }
                 T model = Activator.CreateInstance<T>();
