@@ -114,10 +114,7 @@ namespace SealCreatePassword.Helper
             {
                 byte[] SrcData = sha1.ComputeHash(Encoding.UTF8.GetBytes(password));
                 byte[] desData = new byte[16];
-                for (int i = 0; i < 1; i++)
-                {
-                    Buffer.BlockCopy(SrcData, 0, desData, i * 16, 16);
-                }
+                Buffer.BlockCopy(SrcData, 0, desData, 0, 16);
                 return desData;
             }
         }
