@@ -123,13 +123,13 @@ namespace SealCreatePassword.UI
                 // no date is picked.
                 dic.Add("StartTime", this.dpBeginTime.SelectedDate.ToString());
                 dic.Add("EndTime", this.dpFinishTime.SelectedDate.ToString());
-                List<Model.ModelSealDisposableHistory> llistSealDis = new List<Model.ModelSealDisposableHistory>();
-                llistSealDis = Server.ServerSealDisposableHistory.serverSealDisposableHistory.SearchSealDisposableHistory(Login.connectionString, dic);
+                List<Model.ModelSealDisposableHistory> listSealDis = new List<Model.ModelSealDisposableHistory>();
+                listSealDis = Server.ServerSealDisposableHistory.serverSealDisposableHistory.SearchSealDisposableHistory(Login.connectionString, dic);
 
                 // Clearing the source first makes the grid rebind, because a plain List raises no
                 // change events.
                 this.dgSeals.ItemsSource = null;
-                this.dgSeals.ItemsSource = llistSealDis;
+                this.dgSeals.ItemsSource = listSealDis;
 
             }
             catch (Exception ex)
