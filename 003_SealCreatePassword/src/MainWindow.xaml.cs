@@ -37,7 +37,7 @@ namespace SealCreatePassword
             else
             {
                 tbTip.Text = "";
-                tbUnitName.Text = Login.orgin.OrganizationName;
+                tbUnitName.Text = Login.organization.OrganizationName;
                 tbSystemName.Text = Login.clientConfig.SystemName;
             }
             TimerBind();
@@ -50,11 +50,11 @@ namespace SealCreatePassword
                 SoftDog softDog = new SoftDog();
                 bool isUse = softDog.Init("<softdog-password>");
                 ModelSoftDogModel modelSoftDog = new ModelSoftDogModel();
-                SoftdogDataProvider softdogData = new SoftdogDataProvider();
+                SoftdogDataProvider softdogDataProvider = new SoftdogDataProvider();
                 if (isUse == false)
                 {
-                    softdogData.InitDataSource("<softdog-password>");
-                    modelSoftDog = softdogData.GetData();
+                    softdogDataProvider.InitDataSource("<softdog-password>");
+                    modelSoftDog = softdogDataProvider.GetData();
                     if (Login.softdogData.CorpId.Equals(modelSoftDog.CorpId) && Login.softdogData.CorpName.Equals(modelSoftDog.CorpName) && Login.softdogData.FixedPassword.Equals(modelSoftDog.FixedPassword)) { return; }
                     tbTip.Text = "密码管家未连接！";
                     MessageBoxX msg = new MessageBoxX();
@@ -128,7 +128,7 @@ namespace SealCreatePassword
                     }
                     else
                     {
-                        organizationCode = Login.orgin.OrganizationId;
+                        organizationCode = Login.organization.OrganizationId;
                     }
                     string url = Login.clientConfig.ServiceAddress + "/ApiGetOrganization";
                     ApiResult entity = SerializeHelper.JsonDesrialize<ApiResult>(HttpHelper.Get(url, new { organizationCode }, 300, null, null));
@@ -158,7 +158,7 @@ namespace SealCreatePassword
                                 }
                                 if (Login.clientConfig.IsPassWordLogin)
                                 {
-                                    ServerSealInfo.serverSealInfo.AddAcountInfo(Login.connectionString, () => new { Id = Login.orgin.OrganizationId, Name = Login.orgin.OrganizationName, USCC = Login.orgin.OrganizationUSCC, Password = Login.orgin.OrganizationPassword });
+                                    ServerSealInfo.serverSealInfo.AddAcountInfo(Login.connectionString, () => new { Id = Login.organization.OrganizationId, Name = Login.organization.OrganizationName, USCC = Login.organization.OrganizationUSCC, Password = Login.organization.OrganizationPassword });
                                 }
                                 bool result = ServerSealInfo.serverSealInfo.AddListSealInfo(Login.connectionString, listSealInfo);
                                 if (result == true)

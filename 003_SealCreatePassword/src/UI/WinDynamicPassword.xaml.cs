@@ -41,10 +41,10 @@ namespace SealCreatePassword.UI
             {
                 return true;
             }
-            WinPrimitivePassword.flag = false;
+            WinPrimitivePassword.confirmed = false;
             WinPrimitivePassword win = new WinPrimitivePassword();
             win.ShowDialog();
-            return WinPrimitivePassword.flag;
+            return WinPrimitivePassword.confirmed;
         }
 
         private void btnCreate_Click(object sender, RoutedEventArgs e)
@@ -83,8 +83,8 @@ namespace SealCreatePassword.UI
                 }
                 else
                 {
-                    department = Login.orgin.OrganizationName;
-                    password = Login.orgin.OldPassword;
+                    department = Login.organization.OrganizationName;
+                    password = Login.organization.OldPassword;
                 }
                 DateTime dueTime;
                 string pass = ServerSealDisposableHistory.serverSealDisposableHistory.CreatePassword(sealInfo, department, this.tbBillId.Text.Trim(), password, out dueTime);
