@@ -29,20 +29,20 @@ namespace Seal.SoftDog.BLL
         /// <summary>
         /// 创建印章使用登记表
         /// </summary>
-        public string SignetUsedTable(List<ModelSignet_Use> signetUsed, ref string path, string cropName)
+        public string SignetUsedTable(List<ModelSignet_Use> signetUsed, ref string path, string corpName)
         {
             if (signetUsed == null || signetUsed.Count < 1)
             {
                 throw new Exception("印章使用记录为空！");
             }
-            if (string.IsNullOrWhiteSpace(cropName))
+            if (string.IsNullOrWhiteSpace(corpName))
             {
                 throw new Exception("印章隶属单位为空！");
             }
             try
             {
                 Dal.MakeTable tableNew = new Dal.MakeTable();
-                return tableNew.SignetUsedTable(signetUsed, ref path, cropName);
+                return tableNew.SignetUsedTable(signetUsed, ref path, corpName);
             }
             catch
             {

@@ -75,7 +75,7 @@ namespace Seal.SoftDog.Dal
         /// <summary>
         /// 创建印章使用登记表
         /// </summary>
-        public string SignetUsedTable(List<ModelSignet_Use> listSignetUsed, ref string filePath, string cropName)
+        public string SignetUsedTable(List<ModelSignet_Use> listSignetUsed, ref string filePath, string corpName)
         {
             string resultStr = "OK";
             Microsoft.Office.Interop.Excel.Application application = null;
@@ -99,7 +99,7 @@ namespace Seal.SoftDog.Dal
                 // 获取excel模板中的第一个sheet
                 workSheet = (Worksheet)workbook.Sheets[1];
                 // 表标头
-                ((Range)workSheet.Cells[1, 1]).Value2 = cropName + "--印章使用登记表";
+                ((Range)workSheet.Cells[1, 1]).Value2 = corpName + "--印章使用登记表";
                 // 年份
                 ((Range)workSheet.Cells[2, 9]).Value2 = listSignetUsed[0].SealDate.Year.ToString() + "年";
                 // 第四行开始填充内容
