@@ -160,9 +160,8 @@ namespace Seal.SoftDog.Dal
             string strYear = string.Empty;
             for (int i = 0; i < 4; i++)
             {
-                int a = sealDate.Year;
-                String sl = a.ToString().Substring(i, 1);
-                switch (sl)
+                String digit = sealDate.Year.ToString().Substring(i, 1);
+                switch (digit)
                 {
                     case "0":
                         strYear += "0";
