@@ -93,9 +93,9 @@ namespace Seal.SoftDog.BLL
                     //插入以前保存的附件信息
                     if (listAnnex != null && listAnnex.Count > 0)
                     {
-                        foreach (ModelAnnex stor in listAnnex)
+                        foreach (ModelAnnex annex in listAnnex)
                         {
-                            if (!Dal.Signet_Annex.signetAnnex.Add(comm, stor))
+                            if (!Dal.Signet_Annex.signetAnnex.Add(comm, annex))
                             {
                                 throw new Exception("插入附件时失败，受影响行数为零");
                             }
@@ -155,9 +155,9 @@ namespace Seal.SoftDog.BLL
                     //如果附件信息不为空，则插入新的附件信息
                     if (listAnnex != null && listAnnex.Count > 0)
                     {
-                        foreach (ModelAnnex stor in listAnnex)
+                        foreach (ModelAnnex annex in listAnnex)
                         {
-                            if (!Dal.Signet_Annex.signetAnnex.Add(comm, stor))
+                            if (!Dal.Signet_Annex.signetAnnex.Add(comm, annex))
                             {
                                 throw new Exception("插入附件失败，受影响行数为零！");
                             }
