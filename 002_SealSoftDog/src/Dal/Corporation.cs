@@ -11,8 +11,8 @@ namespace Seal.SoftDog.Dal
         {
             int stringLength = CorporationId.Length;
             //正则表达式对象，验证单位id格式
-            Regex regexSignetId = new Regex(@"\d{12}");
-            if (stringLength == 12 && regexSignetId.IsMatch(CorporationId))
+            Regex regexCorporationId = new Regex(@"\d{12}");
+            if (stringLength == 12 && regexCorporationId.IsMatch(CorporationId))
             {
                 return true;
             }
