@@ -31,11 +31,11 @@ namespace Origin.Config
             string pathname = String.Format("{0}\\Config", AppDomain.CurrentDomain.SetupInformation.ConfigurationFile.Remove(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile.LastIndexOfAny(new char[] { '\\', '/' })));
             if (Directory.Exists(pathname))
             {
-                IEnumerable<string> filnames = Directory.GetFiles(pathname).Where(key => Path.GetExtension(key).Equals(".config", StringComparison.OrdinalIgnoreCase)).ToArray();
+                IEnumerable<string> filenames = Directory.GetFiles(pathname).Where(key => Path.GetExtension(key).Equals(".config", StringComparison.OrdinalIgnoreCase)).ToArray();
                 List<string> configs = new List<string>();
-                foreach (string key in filnames)
+                foreach (string filename in filenames)
                 {
-                    configs.Add(File.ReadAllText(key, Encoding.UTF8));
+                    configs.Add(File.ReadAllText(filename, Encoding.UTF8));
                 }
                 return configs.ToArray();
             }

@@ -101,9 +101,9 @@ namespace Origin.Config
             string[] configs = Reader.Read();
             if (configs != null && configs.Length > 0)
             {
-                foreach (string key in configs)
+                foreach (string config in configs)
                 {
-                    XElement node = XDocument.Parse(key).Element("Origin");
+                    XElement node = XDocument.Parse(config).Element("Origin");
                     if (node != null)
                     {
                         this.XmlFormat(node);
