@@ -46,12 +46,12 @@ namespace Origin.Command
                 {
                     if (type.FullName.StartsWith("System") || type.FullName.StartsWith("Microsoft") || type.FullName.StartsWith("mscorlib") || type.IsInterface || type.IsAbstract)
                         continue;
-                    Type[] names = type.GetInterfaces().Where(key => key.IsGenericType && key.GetGenericTypeDefinition() == typeof(ICommandHandler<>)).ToArray();
-                    if (names.Length == 0)
+                    Type[] handlerInterfaces = type.GetInterfaces().Where(key => key.IsGenericType && key.GetGenericTypeDefinition() == typeof(ICommandHandler<>)).ToArray();
+                    if (handlerInterfaces.Length == 0)
                         continue;
-                    if (names.Length > 1)
+                    if (handlerInterfaces.Length > 1)
                         throw new InvalidOperationException(string.Format("类型为{0}的命令处理提供程序继承自多个ICommandHandler接口。", type.FullName));
-                    Type commandType = names[0].GetGenericArguments()[0];
+                    Type commandType = handlerInterfaces[0].GetGenericArguments()[0];
                     var commandAttr = (CommandAttribute)commandType.GetCustomAttributes(false).Where(key => typeof(CommandAttribute).IsAssignableFrom(key.GetType())).FirstOrDefault();
                     var singletonAttr = (SingletonAttribute)type.GetCustomAttributes(false).Where(key => typeof(SingletonAttribute).IsAssignableFrom(key.GetType())).FirstOrDefault();
                     ICommandDescriptor descriptor = new CommandDescriptor()
