@@ -43,26 +43,26 @@ namespace Origin.Reverse
 
             foreach (var export in exports)
             {
-                IDictionary<string, IExportDescriptor> supports = null;
+                IDictionary<string, IExportDescriptor> descriptors = null;
                 if (Container.ContainsKey(export.ContractType))
                 {
-                    supports = Container[export.ContractType];
+                    descriptors = Container[export.ContractType];
                 }
                 else
                 {
                     // Names compare ordinally and ignore case, so "Sql" and "sql" share one slot.
-                    supports = new Dictionary<string, IExportDescriptor>(StringComparer.OrdinalIgnoreCase);
-                    Container.Add(export.ContractType, supports);
+                    descriptors = new Dictionary<string, IExportDescriptor>(StringComparer.OrdinalIgnoreCase);
+                    Container.Add(export.ContractType, descriptors);
                 }
 
                 // The last registration wins: adding a second descriptor named "Sql" for the same
                 // contract type replaces the first, instead of throwing as Dictionary.Add would on
                 // a duplicate key.
-                if (supports.ContainsKey(export.ContractName))
+                if (descriptors.ContainsKey(export.ContractName))
                 {
-                    supports.Remove(export.ContractName);
+                    descriptors.Remove(export.ContractName);
                 }
-                supports.Add(export.ContractName, export);
+                descriptors.Add(export.ContractName, export);
             }
         }
 

@@ -52,12 +52,12 @@ namespace Origin.Reverse
             // registration fails instead of the first Create.
             if (singleton)
             {
-                var ctx = type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public, null, new System.Type[] { }, null);
-                if (ctx == null)
+                var constructor = type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public, null, new System.Type[] { }, null);
+                if (constructor == null)
                 {
                     throw new InvalidOperationException(String.Format("无法创建名称为{0}类型为{1}的单例实例，找不到该类型公共无参数构造函数。", ContractName, contractType.FullName));
                 }
-                Constructors = new System.Reflection.ConstructorInfo[] { ctx };
+                Constructors = new System.Reflection.ConstructorInfo[] { constructor };
             }
             else
             {
@@ -190,32 +190,32 @@ namespace Origin.Reverse
             // the choice follows that order.
             foreach (var item in Constructors)
             {
-                var ps = item.GetParameters();
+                var parameters = item.GetParameters();
                 // The argument count must equal the parameter count exactly; optional and params
                 // parameters get no special treatment.
-                if (ps.Length != input.Length)
+                if (parameters.Length != input.Length)
                 {
                     continue;
                 }
 
-                bool flag = true;
-                for (int i = 0; i < ps.Length; i++)
+                bool matched = true;
+                for (int i = 0; i < parameters.Length; i++)
                 {
                     // Null cannot fill a value-type parameter. Nullable<T> counts as a value type
                     // too, so null does not match an int? parameter.
-                    if (input[i] == null && ps[i].ParameterType.IsValueType)
+                    if (input[i] == null && parameters[i].ParameterType.IsValueType)
                     {
-                        flag = false;
+                        matched = false;
                         break;
                     }
-                    else if (input[i] != null && ps[i].ParameterType != input[i].GetType() && !ps[i].ParameterType.IsAssignableFrom(input[i].GetType()))
+                    else if (input[i] != null && parameters[i].ParameterType != input[i].GetType() && !parameters[i].ParameterType.IsAssignableFrom(input[i].GetType()))
                     {
-                        flag = false;
+                        matched = false;
                         break;
                     }
                 }
 
-                if (flag)
+                if (matched)
                 {
                     constructor = item;
                     break;
