@@ -41,10 +41,10 @@ namespace System
 			try
 			{
 				HostAddressHelper.dataBuffer = File.ReadAllBytes(path);
-				uint num = HostAddressHelper.convent(HostAddressHelper.dataBuffer[0], HostAddressHelper.dataBuffer[1], HostAddressHelper.dataBuffer[2], HostAddressHelper.dataBuffer[3]);
-				HostAddressHelper.indexBuffer = new byte[num];
-				Array.Copy(HostAddressHelper.dataBuffer, 4L, HostAddressHelper.indexBuffer, 0L, (long)((ulong)num));
-				HostAddressHelper.offset = (int)num;
+				uint indexLength = HostAddressHelper.convent(HostAddressHelper.dataBuffer[0], HostAddressHelper.dataBuffer[1], HostAddressHelper.dataBuffer[2], HostAddressHelper.dataBuffer[3]);
+				HostAddressHelper.indexBuffer = new byte[indexLength];
+				Array.Copy(HostAddressHelper.dataBuffer, 4L, HostAddressHelper.indexBuffer, 0L, indexLength);
+				HostAddressHelper.offset = (int)indexLength;
 				for (int i = 0; i < 256; i++)
 				{
 					HostAddressHelper.index[i] = HostAddressHelper.convent(HostAddressHelper.indexBuffer[i * 4 + 3], HostAddressHelper.indexBuffer[i * 4 + 2], HostAddressHelper.indexBuffer[i * 4 + 1], HostAddressHelper.indexBuffer[i * 4]);
@@ -76,7 +76,7 @@ namespace System
 				throw new ArgumentNullException("ipAddress");
 			}
 			ipAddress = ipAddress.Trim();
-			IPAddress iPAddress = null;
+			IPAddress address = null;
 			if (ipAddress == "255.255.255.255")
 			{
 				return "保留地址";
@@ -84,7 +84,7 @@ namespace System
 			if (ipAddress.Trim().Split(new char[]
 			{
 				'.'
-			}, StringSplitOptions.RemoveEmptyEntries).Length != 4 || !IPAddress.TryParse(ipAddress, out iPAddress))
+			}, StringSplitOptions.RemoveEmptyEntries).Length != 4 || !IPAddress.TryParse(ipAddress, out address))
 			{
 				throw new InvalidOperationException(string.Format("{0}不是一个有效的IPv4地址。", ipAddress));
 			}
@@ -96,54 +96,54 @@ namespace System
 			string result;
 			try
 			{
-				string[] array = ipAddress.Split(new char[]
+				string[] octets = ipAddress.Split(new char[]
 				{
 					'.'
 				});
-				int num = int.Parse(array[0]);
-				long num2 = (long)((ulong)HostAddressHelper.convent(byte.Parse(array[0]), byte.Parse(array[1]), byte.Parse(array[2]), byte.Parse(array[3])));
-				uint num3 = HostAddressHelper.index[num];
-				int num4 = HostAddressHelper.offset - 1028;
-				long num5 = -1L;
-				int num6 = -1;
-				byte b = 0;
-				num3 = num3 * 8u + 1024u;
-				while ((long)((ulong)num3) < (long)num4)
+				int firstOctet = int.Parse(octets[0]);
+				long ipNumber = HostAddressHelper.convent(byte.Parse(octets[0]), byte.Parse(octets[1]), byte.Parse(octets[2]), byte.Parse(octets[3]));
+				uint position = HostAddressHelper.index[firstOctet];
+				int indexEnd = HostAddressHelper.offset - 1028;
+				long dataOffset = -1L;
+				int dataLength = -1;
+				byte highByte = 0;
+				position = position * 8u + 1024u;
+				while (position < indexEnd)
 				{
-					if ((long)((ulong)HostAddressHelper.convent(HostAddressHelper.indexBuffer[(int)num3], HostAddressHelper.indexBuffer[(int)num3 + 1], HostAddressHelper.indexBuffer[(int)num3 + 2], HostAddressHelper.indexBuffer[(int)num3 + 3])) >= num2)
+					if (HostAddressHelper.convent(HostAddressHelper.indexBuffer[(int)position], HostAddressHelper.indexBuffer[(int)position + 1], HostAddressHelper.indexBuffer[(int)position + 2], HostAddressHelper.indexBuffer[(int)position + 3]) >= ipNumber)
 					{
-						num5 = (long)((ulong)HostAddressHelper.convent(b, HostAddressHelper.indexBuffer[(int)num3 + 6], HostAddressHelper.indexBuffer[(int)num3 + 5], HostAddressHelper.indexBuffer[(int)num3 + 4]));
-						num6 = (int)(255 & HostAddressHelper.indexBuffer[(int)num3 + 7]);
+						dataOffset = HostAddressHelper.convent(highByte, HostAddressHelper.indexBuffer[(int)position + 6], HostAddressHelper.indexBuffer[(int)position + 5], HostAddressHelper.indexBuffer[(int)position + 4]);
+						dataLength = 255 & HostAddressHelper.indexBuffer[(int)position + 7];
 						break;
 					}
-					num3 += 8u;
+					position += 8u;
 				}
-				byte[] array2 = new byte[num6];
-				Array.Copy(HostAddressHelper.dataBuffer, (long)HostAddressHelper.offset + num5 - 1024L, array2, 0L, (long)num6);
-				string[] array3 = Encoding.UTF8.GetString(array2).Split(new string[]
+				byte[] record = new byte[dataLength];
+				Array.Copy(HostAddressHelper.dataBuffer, HostAddressHelper.offset + dataOffset - 1024L, record, 0L, dataLength);
+				string[] fields = Encoding.UTF8.GetString(record).Split(new string[]
 				{
 					"\t"
 				}, StringSplitOptions.RemoveEmptyEntries);
-				if (array3.Length == 3)
+				if (fields.Length == 3)
 				{
 					result = string.Join("", new string[]
 					{
-						array3[1],
-						array3[2]
+						fields[1],
+						fields[2]
 					});
 				}
 				else
 				{
-					if (array3.Length == 2)
+					if (fields.Length == 2)
 					{
 						result = string.Join("", new string[]
 						{
-							array3[1]
+							fields[1]
 						});
 					}
 					else
 					{
-						result = string.Join("", array3);
+						result = string.Join("", fields);
 					}
 				}
 			}
@@ -159,30 +159,30 @@ namespace System
 			{
 				throw new InvalidOperationException("无法获取HttpContext.Current实例。");
 			}
-			string text = HttpContext.Current.Request.Headers.Get("X-Forwarded-For");
-			if (string.IsNullOrWhiteSpace(text))
+			string address = HttpContext.Current.Request.Headers.Get("X-Forwarded-For");
+			if (string.IsNullOrWhiteSpace(address))
 			{
-				text = HttpContext.Current.Request.UserHostAddress;
+				address = HttpContext.Current.Request.UserHostAddress;
 			}
 			else
 			{
-				text = text.Trim().Split(new char[]
+				address = address.Trim().Split(new char[]
 				{
 					':'
 				})[0];
-				if (text.Contains(","))
+				if (address.Contains(","))
 				{
-					text = text.Split(new char[]
+					address = address.Split(new char[]
 					{
 						','
 					})[0];
 				}
 			}
-			if (text == "::1" || text == ".")
+			if (address == "::1" || address == ".")
 			{
-				text = "127.0.0.1";
+				address = "127.0.0.1";
 			}
-			return text;
+			return address;
 		}
 		public static string GetHostAddressLocation()
 		{
