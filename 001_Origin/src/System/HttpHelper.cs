@@ -54,10 +54,8 @@ namespace System
 			{
 				PropertyInfo[] properties = data.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public);
 				FieldInfo[] fields = data.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public);
-				PropertyInfo[] array = properties;
-				for (int i = 0; i < array.Length; i++)
+				foreach (PropertyInfo propertyInfo in properties)
 				{
-					PropertyInfo propertyInfo = array[i];
 					object value = propertyInfo.GetValue(data, null);
 					if (sortedDictionary.ContainsKey(propertyInfo.Name))
 					{
@@ -72,22 +70,20 @@ namespace System
 						sortedDictionary.Add(propertyInfo.Name, encode ? HttpHelper.UrlEncode(value.ToString()) : value.ToString());
 					}
 				}
-				FieldInfo[] array2 = fields;
-				for (int j = 0; j < array2.Length; j++)
+				foreach (FieldInfo fieldInfo in fields)
 				{
-					FieldInfo fieldInfo = array2[j];
-					object value2 = fieldInfo.GetValue(data);
+					object value = fieldInfo.GetValue(data);
 					if (sortedDictionary.ContainsKey(fieldInfo.Name))
 					{
 						sortedDictionary.Remove(fieldInfo.Name);
 					}
-					if (value2 == null)
+					if (value == null)
 					{
 						sortedDictionary.Add(fieldInfo.Name, null);
 					}
 					else
 					{
-						sortedDictionary.Add(fieldInfo.Name, encode ? HttpHelper.UrlEncode(value2.ToString()) : value2.ToString());
+						sortedDictionary.Add(fieldInfo.Name, encode ? HttpHelper.UrlEncode(value.ToString()) : value.ToString());
 					}
 				}
 			}
@@ -218,18 +214,16 @@ namespace System
 		}
 		public static string Get(string url, object query = null, int timeout = 10, object header = null, CookieContainer container = null)
 		{
-			string text;
 			using (HttpWebResponse httpWebResponse = HttpHelper.GetResponse(url, query, timeout, header, container))
 			{
 				using (Stream responseStream = httpWebResponse.GetResponseStream())
 				{
 					using (StreamReader streamReader = new StreamReader(responseStream, Encoding.UTF8))
 					{
-						text = streamReader.ReadToEnd();
+						return streamReader.ReadToEnd();
 					}
 				}
 			}
-			return text;
 		}
 		public static string Get(string url, Encoding encoding, object query = null, int timeout = 10, object header = null, CookieContainer container = null)
 		{
@@ -237,33 +231,29 @@ namespace System
 			{
 				throw new ArgumentNullException("encoding");
 			}
-			string text;
 			using (HttpWebResponse httpWebResponse = HttpHelper.GetResponse(url, query, timeout, header, container))
 			{
 				using (Stream responseStream = httpWebResponse.GetResponseStream())
 				{
 					using (StreamReader streamReader = new StreamReader(responseStream, encoding))
 					{
-						text = streamReader.ReadToEnd();
+						return streamReader.ReadToEnd();
 					}
 				}
 			}
-			return text;
 		}
 		public static string Post(string url, object data, int timeout = 10, object header = null, CookieContainer container = null, string contentType = "application/x-www-form-urlencoded", bool encode = true)
 		{
-			string text;
 			using (HttpWebResponse httpWebResponse = HttpHelper.PostResponse(url, data, Encoding.UTF8, timeout, header, container, contentType, encode))
 			{
 				using (Stream responseStream = httpWebResponse.GetResponseStream())
 				{
 					using (StreamReader streamReader = new StreamReader(responseStream, Encoding.UTF8))
 					{
-						text = streamReader.ReadToEnd();
+						return streamReader.ReadToEnd();
 					}
 				}
 			}
-			return text;
 		}
 		public static string Post(string url, object data, Encoding encoding, int timeout = 10, object header = null, CookieContainer container = null, string contentType = "application/x-www-form-urlencoded", bool encode = true)
 		{
@@ -271,18 +261,16 @@ namespace System
 			{
 				throw new ArgumentNullException("encoding");
 			}
-			string text;
 			using (HttpWebResponse httpWebResponse = HttpHelper.PostResponse(url, data, encoding, timeout, header, container, contentType, encode))
 			{
 				using (Stream responseStream = httpWebResponse.GetResponseStream())
 				{
 					using (StreamReader streamReader = new StreamReader(responseStream, encoding))
 					{
-						text = streamReader.ReadToEnd();
+						return streamReader.ReadToEnd();
 					}
 				}
 			}
-			return text;
 		}
 		public static HttpWebResponse GetResponse(string url, object query = null, int timeout = 10, object header = null, CookieContainer container = null)
 		{
@@ -349,7 +337,7 @@ namespace System
 			if (!string.IsNullOrWhiteSpace(dataString))
 			{
 				byte[] bytes = encoding.GetBytes(dataString);
-				httpWebRequest.ContentLength = (long)bytes.Length;
+				httpWebRequest.ContentLength = bytes.Length;
 				using (Stream requestStream = httpWebRequest.GetRequestStream())
 				{
 					requestStream.Write(bytes, 0, bytes.Length);
@@ -502,27 +490,23 @@ namespace System
 			}
 			if (HttpContext.Current.Request.UserAgent.IndexOf("Proxy", StringComparison.OrdinalIgnoreCase) > 1)
 			{
-				string[] array = HttpContext.Current.Request.UserAgent.Split(new char[]
+				string[] tokens = HttpContext.Current.Request.UserAgent.Split(new char[]
 				{
 					' '
 				}, StringSplitOptions.RemoveEmptyEntries);
-				string[] array2 = array;
-				for (int i = 0; i < array2.Length; i++)
+				foreach (string token in tokens)
 				{
-					string text = array2[i];
-					if (text.Contains("Proxy"))
+					if (token.Contains("Proxy"))
 					{
-						string[] array3 = text.Split(new char[]
+						string[] nameAndVersion = token.Split(new char[]
 						{
 							'/'
 						});
-						string[] array4 = array3;
-						for (int j = 0; j < array4.Length; j++)
+						foreach (string part in nameAndVersion)
 						{
-							string value = array4[j];
-							if (array3.Length == 2)
+							if (nameAndVersion.Length == 2)
 							{
-								return array3[0];
+								return nameAndVersion[0];
 							}
 						}
 					}
@@ -544,27 +528,23 @@ namespace System
 			}
 			if (browserType.Contains("Proxy"))
 			{
-				string[] array = HttpContext.Current.Request.UserAgent.Split(new char[]
+				string[] tokens = HttpContext.Current.Request.UserAgent.Split(new char[]
 				{
 					' '
 				}, StringSplitOptions.RemoveEmptyEntries);
-				string[] array2 = array;
-				for (int i = 0; i < array2.Length; i++)
+				foreach (string token in tokens)
 				{
-					string text = array2[i];
-					if (text.Contains("Proxy"))
+					if (token.Contains("Proxy"))
 					{
-						string[] array3 = text.Split(new char[]
+						string[] nameAndVersion = token.Split(new char[]
 						{
 							'/'
 						});
-						string[] array4 = array3;
-						for (int j = 0; j < array4.Length; j++)
+						foreach (string part in nameAndVersion)
 						{
-							string value = array4[j];
-							if (array3.Length == 2)
+							if (nameAndVersion.Length == 2)
 							{
-								return string.Format("{0} {1}", browserType, array3[1]);
+								return string.Format("{0} {1}", browserType, nameAndVersion[1]);
 							}
 						}
 					}
@@ -572,12 +552,12 @@ namespace System
 				return "Unknown";
 			}
 			string version = HttpContext.Current.Request.Browser.Version;
-			float num = 0f;
+			float versionNumber = 0f;
 			if (!string.IsNullOrWhiteSpace(version))
 			{
-				float.TryParse(version, Globalization.NumberStyles.Float, Globalization.CultureInfo.InvariantCulture, out num);
+				float.TryParse(version, Globalization.NumberStyles.Float, Globalization.CultureInfo.InvariantCulture, out versionNumber);
 			}
-			return string.Format("{0} {1}", browserType, num.ToString("F1"));
+			return string.Format("{0} {1}", browserType, versionNumber.ToString("F1"));
 		}
 		public static string GetNameValueString(Collections.Specialized.NameValueCollection input)
 		{
@@ -586,11 +566,11 @@ namespace System
 				return null;
 			}
 			StringBuilder stringBuilder = new StringBuilder();
-			foreach (string text in input.Keys)
+			foreach (string key in input.Keys)
 			{
-				if (!string.IsNullOrWhiteSpace(input.Get(text)))
+				if (!string.IsNullOrWhiteSpace(input.Get(key)))
 				{
-					stringBuilder.AppendFormat(string.Format("&{0}={1}", text, input.Get(text).Replace("{", "{{").Replace("}", "}}")), new object[0]);
+					stringBuilder.AppendFormat(string.Format("&{0}={1}", key, input.Get(key).Replace("{", "{{").Replace("}", "}}")), new object[0]);
 				}
 			}
 			if (stringBuilder.Length > 0)
@@ -606,11 +586,11 @@ namespace System
 				return null;
 			}
 			StringBuilder stringBuilder = new StringBuilder();
-			foreach (string text in input.Keys)
+			foreach (string key in input.Keys)
 			{
-				if (!string.IsNullOrWhiteSpace(input.Get(text).Value))
+				if (!string.IsNullOrWhiteSpace(input.Get(key).Value))
 				{
-					stringBuilder.AppendFormat(string.Format("&{0}={1}", text, input.Get(text).Value.Replace("{", "{{").Replace("}", "}}")), new object[0]);
+					stringBuilder.AppendFormat(string.Format("&{0}={1}", key, input.Get(key).Value.Replace("{", "{{").Replace("}", "}}")), new object[0]);
 				}
 			}
 			if (stringBuilder.Length > 0)
