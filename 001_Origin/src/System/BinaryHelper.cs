@@ -177,10 +177,10 @@ namespace System
                 int index = 0;
                 foreach (byte item in input)
                 {
-                    string string2 = Convert.ToString(item, fromBase).PadLeft(toBase, '0').ToUpper();
+                    string digits = Convert.ToString(item, fromBase).PadLeft(toBase, '0').ToUpper();
                     for (int i = 0; i < toBase; i++)
                     {
-                        chars[index] = string2[i];
+                        chars[index] = digits[i];
                         index++;
                     }
                 }

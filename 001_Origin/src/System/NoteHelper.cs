@@ -106,7 +106,7 @@ namespace System
 				{
 					Directory.CreateDirectory(directory);
 				}
-				string text = string.Format("{0}\\{1}.log", directory, DateTime.Now.ToString("yyyy-MM-dd"));
+				string path = string.Format("{0}\\{1}.log", directory, DateTime.Now.ToString("yyyy-MM-dd"));
 				string value = null;
 				if (containStackTrace)
 				{
@@ -129,7 +129,7 @@ namespace System
 						Convert.ToString(exception.TargetSite)
 					});
 				}
-				using (StreamWriter streamWriter = new StreamWriter(text, true))
+				using (StreamWriter streamWriter = new StreamWriter(path, true))
 				{
 					streamWriter.WriteLine(value);
 				}
