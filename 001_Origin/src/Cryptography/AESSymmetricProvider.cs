@@ -100,10 +100,7 @@ namespace Origin.Cryptography
 				var hash = sha1.ComputeHash(this.Encoding.GetBytes(password));
 				var vector = new byte[16];
 
-				for (var l = 0; l < 1; l++)
-				{
-					System.Buffer.BlockCopy(hash, 0, vector, l * 16, 16);
-				}
+				System.Buffer.BlockCopy(hash, 0, vector, 0, 16);
 
 				return vector;
 			}

@@ -78,10 +78,7 @@ namespace Origin.Cryptography
 				var hash = sha1.ComputeHash(this.Encoding.GetBytes(password));
 				var keys = new byte[8];
 
-				for (var l = 0; l < 1; l++)
-				{
-					System.Buffer.BlockCopy(hash, 0, keys, l * 8, 8);
-				}
+				System.Buffer.BlockCopy(hash, 0, keys, 0, 8);
 
 				return keys;
 			}
@@ -100,10 +97,7 @@ namespace Origin.Cryptography
 				var hash = sha1.ComputeHash(this.Encoding.GetBytes(password));
 				var vector = new byte[8];
 
-				for (var l = 0; l < 1; l++)
-				{
-					System.Buffer.BlockCopy(hash, 0, vector, l * 8, 8);
-				}
+				System.Buffer.BlockCopy(hash, 0, vector, 0, 8);
 
 				return vector;
 			}

@@ -71,10 +71,7 @@ namespace Origin.Cryptography
             {
                 byte[] bytes = executer.ComputeHash(this.Encoding.GetBytes(password));
                 byte[] result = new byte[16];
-                for (int index = 0; index < 1; index++)
-                {
-                    Buffer.BlockCopy(bytes, 0, result, index * 16, 16);
-                }
+                Buffer.BlockCopy(bytes, 0, result, 0, 16);
                 return result;
             }
         }
